@@ -14,4 +14,14 @@ public interface ISS {
 	/// Stops the spawnsystem for the round.
 	/// </summary>
 	void Disable();
+
+	/// <summary>
+	/// Colours every cube of a new table.
+	/// </summary>
+	void ChooseColoursForTable(GridStorage<Cube> table);
+
+	/// <summary>
+	/// Colours the given cubes of the table, after a clear.
+	/// </summary>
+	void ChooseColoursForCubes(GridStorage<Cube> table, System.Collections.Generic.IEnumerable<Cube> cubesToReplace);
 }

@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using LORROTECUtil;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// Runs the player loop at a fixed step and turns the typed commands into input (see README).
+    /// </summary>
+    public class GameHost
+    {
+        public const float FrameTime = 1f / 30f;
+        const int DragFrames = 10;
+        const int SettleFrames = 6;
+
+        public bool quit { get; private set; }
+
+        public GameHost(HostOptions options)
+        {
+            EngineHost.Reset();
+            UnityEngine.Random.InitState(options.seed);
+            EngineHost.RegisterScene(MainScene.Name, () => MainScene.Build(options));
+            EngineHost.LoadScene(MainScene.Name);
+            Step(1);
+        }
+
+        public void Close()
+        {
+            EngineHost.Quit();
+            EngineHost.Reset();
+        }
+
+        /// <summary>
+        /// Runs one command line and returns what it prints.
+        /// </summary>
+        public string Run(string line)
+        {
+            string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) {
+                return "";
+            }
+            try {
+                switch (words[0]) {
+                    case "show": return Show();
+                    case "play": return Play();
+                    case "drag": return Drag(Int(words, 1), Int(words, 2), Int(words, 3), Int(words, 4));
+                    case "tap": return Drag(Int(words, 1), Int(words, 2), 0, 0);
+                    case "wait": return Wait(float.Parse(Word(words, 1), CultureInfo.InvariantCulture));
+                    case "quit": quit = true; return "";
+                    default: return "unknown command: " + words[0];
+                }
+            } catch (FormatException) {
+                return "bad command: " + line;
+            }
+        }
+
+        /// <summary>
+        /// Starts a round as the score screen's Play button will, once the menus are in.
+        /// </summary>
+        string Play()
+        {
+            TimeManager.instance.StartGame();
+            Step(SettleFrames);
+            return "";
+        }
+
+        string Wait(float seconds)
+        {
+            Step(Mathf.CeilToInt(seconds / FrameTime));
+            return "";
+        }
+
+        /// <summary>
+        /// Holds the cube at (col, row), moves the finger dc columns and dr rows over, and lets go.
+        /// </summary>
+        string Drag(int col, int row, int dc, int dr)
+        {
+            Vector3 from = ScreenPointOfCell(col, row);
+            Vector3 to = ScreenPointOfCell(col + dc, row + dr);
+            EngineHost.SetMouse(from, true);
+            Step(1);
+            for (int i = 1; i <= DragFrames && (dc != 0 || dr != 0); i++) {
+                EngineHost.SetMouse(Vector3.Lerp(from, to, (float)i / DragFrames), true);
+                Step(1);
+            }
+            EngineHost.SetMouse(to, false);
+            Step(SettleFrames);
+            return "";
+        }
+
+        static Vector3 ScreenPointOfCell(int col, int row)
+        {
+            CubeContainer cc = CubeContainer.activeInstance;
+            Vector3 world = cc.transform.TransformPoint(cc.FindLocalPositionOfCubesFromIndex(col, row));
+            return Camera.main.WorldToScreenPoint(world);
+        }
+
+        public void Step(int frames)
+        {
+            for (int i = 0; i < frames && !quit; i++) {
+                EngineHost.Step(FrameTime);
+                quit = EngineHost.quitRequested;
+            }
+        }
+
+        string Show()
+        {
+            StringBuilder screen = new StringBuilder();
+            CubeContainer cc = CubeContainer.activeInstance;
+            if (cc != null && cc.table != null && cc.table.Count > 0) {
+                screen.AppendLine("board:");
+                for (int row = cc.table.Rows - 1; row >= 0; row--) {
+                    screen.Append(row.ToString().PadLeft(2)).Append(" |");
+                    for (int col = 0; col < cc.table.Cols; col++) {
+                        screen.Append(' ').Append(CubeLetter(cc.table[col, row]));
+                    }
+                    screen.AppendLine();
+                }
+                screen.Append("    ");
+                for (int col = 0; col < cc.table.Cols; col++) {
+                    screen.Append(' ').Append(col % 10);
+                }
+                screen.AppendLine();
+            }
+            return screen.ToString().TrimEnd();
+        }
+
+        /// <summary>
+        /// A letter per colour: upper case in a group of two or more, lower case alone, '.' grey.
+        /// </summary>
+        public static char CubeLetter(Cube cube)
+        {
+            if (cube == null) {
+                return ' ';
+            }
+            char letter;
+            switch (cube.colour) {
+                case Colour.GREY: return '.';
+                case Colour.INVALID: return '?';
+                case Colour.DISABLED: return '#';
+                case Colour.UNICORN: letter = 'U'; break;
+                default: letter = cube.colour.ToString()[0]; break;
+            }
+            return cube.GroupSize >= 2 ? letter : char.ToLowerInvariant(letter);
+        }
+
+        static string Word(string[] words, int i)
+        {
+            if (i >= words.Length) {
+                throw new FormatException();
+            }
+            return words[i];
+        }
+
+        static int Int(string[] words, int i)
+        {
+            return int.Parse(Word(words, i), CultureInfo.InvariantCulture);
+        }
+    }
+}

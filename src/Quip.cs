@@ -1,0 +1,27 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// A power-up sitting on a cube; the player fires it by tapping the cube.
+/// </summary>
+public abstract class Quip : MonoBehaviour
+{
+    public bool isActivating { get; private set; }
+
+    /// <summary>
+    /// Fires the quip.
+    /// </summary>
+    public void Activate(CubeInteraction interaction)
+    {
+        StartCoroutine(ProcessActivation(interaction, 1f));
+    }
+
+    protected virtual IEnumerator ProcessActivation(CubeInteraction interaction, float speed)
+    {
+        isActivating = true;
+        yield return StartCoroutine(DoActivation(interaction, speed));
+        isActivating = false;
+    }
+
+    protected abstract IEnumerator DoActivation(CubeInteraction interaction, float speed);
+}
