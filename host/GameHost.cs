@@ -125,7 +125,55 @@ namespace Host
                 }
                 screen.AppendLine();
             }
+            if (Scoring.activeInstance != null) {
+                screen.AppendLine("score: " + Scoring.activeInstance.score);
+            }
+            foreach (GameObject go in EngineHost.SceneObjects) {
+                string text = VisibleText(go);
+                if (!string.IsNullOrEmpty(text)) {
+                    screen.AppendLine("label " + go.name + ": " + text);
+                }
+            }
             return screen.ToString().TrimEnd();
+        }
+
+        static bool PanelsShown(Transform t)
+        {
+            for (; t != null; t = t.parent) {
+                UIPanel panel = t.GetComponent<UIPanel>();
+                if (panel != null && !panel.enabled) {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The text a label on the object shows, or null when it shows none. NGUI hides the widgets
+        /// of a disabled panel.
+        /// </summary>
+        static string VisibleText(GameObject go)
+        {
+            if (!go.activeInHierarchy) {
+                return null;
+            }
+            UILabel label = go.GetComponent<UILabel>();
+            if (label != null && label.enabled && PanelsShown(go.transform)) {
+                return label.text;
+            }
+            TextMesh mesh = go.GetComponent<TextMesh>();
+            if (mesh != null && mesh.renderer.enabled) {
+                return mesh.text;
+            }
+            GUIText guiText = go.GetComponent<GUIText>();
+            if (guiText != null && guiText.enabled) {
+                return guiText.text;
+            }
+            UnityEngine.UI.Text uiText = go.GetComponent<UnityEngine.UI.Text>();
+            if (uiText != null && uiText.enabled) {
+                return uiText.text;
+            }
+            return null;
         }
 
         /// <summary>
@@ -137,6 +185,9 @@ namespace Host
                 return ' ';
             }
             char letter;
+            if (cube.IsHidden) {
+                return '_';
+            }
             switch (cube.colour) {
                 case Colour.GREY: return '.';
                 case Colour.INVALID: return '?';

@@ -42,18 +42,24 @@ namespace Host
             gameManager.cubeContainer = container;
             gameManager.timeManager = timeManager;
 
+            GameObject scoring = Inactive("Scoring");
+            scoring.AddComponent<Scoring>();
+
             GameObject gameMode = Inactive("GameMode");
             gameMode.AddComponent<TouchInput>();
+            gameMode.AddComponent<GameInteraction>();
             // The board plane y = 0, wide enough for any board position.
             BoxCollider plane = gameMode.AddComponent<BoxCollider>();
             plane.size = new Vector3(100000, 0, 100000);
 
             managers.SetActive(true);
             containerObject.SetActive(true);
+            scoring.SetActive(true);
             gameMode.SetActive(true);
+            ClearFeedback.Build();
         }
 
-        static GameObject Inactive(string name)
+        public static GameObject Inactive(string name)
         {
             GameObject go = new GameObject(name);
             go.SetActive(false);

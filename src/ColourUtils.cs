@@ -13,4 +13,9 @@ public static class ColourUtils
     {
         return colour == Colour.GREY || colour == Colour.INVALID || colour == Colour.DISABLED;
     }
+
+    public static Color GetColour(Colour colour)
+    {
+        return Palette.GetColourForColour(colour);
+    }
 }

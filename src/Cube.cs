@@ -99,9 +99,7 @@ public class Cube : MonoBehaviour
     {
         previousColour = _colour;
         _colour = newColour;
-        if (renderer != null) {
-            renderer.material.color = Palette.GetColourForColour(newColour);
-        }
+        renderer.material.color = Palette.GetColourForColour(newColour);
     }
 
     public ColRow GetRowCol()
@@ -183,7 +181,19 @@ public class Cube : MonoBehaviour
     public void Cleared(float scaleUpTime, float delay)
     {
         ChangeGroupMembership(null);
-        DoScaleUpAnimation(scaleUpTime, delay);
+        DoScaleUpAnimation(scaleUpTime, delay + cubeContainer.cubeScaleUpDelay);
+    }
+
+    public bool IsHidden { get { return !renderer.enabled; } }
+
+    public void HideCube()
+    {
+        renderer.enabled = false;
+    }
+
+    public void ShowCube()
+    {
+        renderer.enabled = true;
     }
 
     public void DoScaleUpAnimation(float time, float delay)

@@ -51,6 +51,19 @@ public class CubeGroup : IEnumerable<Cube>
         return Size >= CubeContainer.minGroupSizeForVisuals;
     }
 
+    /// <summary>
+    /// True when the group holds every cube of its colour on the board.
+    /// </summary>
+    public bool IsCompleteGroup()
+    {
+        return CubeContainer.activeInstance.IsGroupWhole(this);
+    }
+
+    public Cube GetRandomCube()
+    {
+        return ListUtils.RandomItem(cubes);
+    }
+
     public IEnumerator<Cube> GetEnumerator()
     {
         return cubes.GetEnumerator();

@@ -6,6 +6,24 @@ using UnityEngine;
 /// </summary>
 public abstract class Quip : MonoBehaviour
 {
+    public enum QuipType
+    {
+        NONE,
+        INSTANT_GROUP,
+        BOMBLINE,
+        BOMBSQUARE,
+        BOMBSOLOS,
+        CRYSTAL_BOMB,
+        MAP_SORTER,
+        MORE_TIME,
+        PAINTER_BUCKET,
+        PAINTER_SQUARE,
+        PAINT_BALL_GUN,
+        QUIP_GIVER
+    }
+
+    public abstract QuipType Type { get; }
+
     public bool isActivating { get; private set; }
 
     /// <summary>

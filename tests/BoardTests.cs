@@ -15,7 +15,7 @@ namespace Game.Tests
             Colour[,] colours = Colours();
             Assert.Equal(5, colours.GetLength(0));
             Assert.Equal(7, colours.GetLength(1));
-            Assert.Equal(9, first.Split('\n').Length);
+            Assert.Equal(7, first.Split('\n').Count(line => line.Contains(" | ")));
             host.Close();
 
             Start("--seed", "7").Run("play");

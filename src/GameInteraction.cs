@@ -1,0 +1,104 @@
+using System.Collections;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// Clears groups: a tap on a cube clears its group when the group holds two or more cubes and is
+/// not grey, and a group that holds every cube of its colour clears by itself once the board has
+/// regrouped, unless blockAutoClear is set.
+/// </summary>
+public class GameInteraction : MonoBehaviour
+{
+    private static int clearsInProgress;
+
+    public static bool isProcessingCubesCleared { get { return clearsInProgress > 0; } }
+
+    public static bool blockAutoClear { get; set; }
+
+    void OnEnable()
+    {
+        TouchInput.OnClickCubeEvent += HandleClickCube;
+        CubeContainer.OnCubesRegrouped += HandleCubesRegrouped;
+    }
+
+    void OnDisable()
+    {
+        TouchInput.OnClickCubeEvent -= HandleClickCube;
+        CubeContainer.OnCubesRegrouped -= HandleCubesRegrouped;
+    }
+
+    void OnDestroy()
+    {
+        clearsInProgress = 0;
+        blockAutoClear = false;
+    }
+
+    /// <summary>
+    /// Fires the quips of the group's cubes, each once. True when the group had quips to take the tap.
+    /// </summary>
+    public static bool CheckQuips(CubeGroup group, CubeInteraction interaction)
+    {
+        bool handled = false;
+        foreach (Cube cube in group.cubes.ToList()) {
+            if (cube.CanActivateQuip) {
+                if (!cube.QuipsAreActive) {
+                    cube.ActivateQuip(interaction);
+                }
+                handled = true;
+            }
+        }
+        return handled;
+    }
+
+    void HandleClickCube(CubeInteraction interaction)
+    {
+        CubeGroup group = CubeContainer.activeInstance.CalculateGroup(interaction.targetCube);
+        if (!CheckQuips(group, interaction) && CanClear(group)) {
+            StartCoroutine(Clear(group, interaction, CubesCleared.ClearingCause.PLAYER));
+        }
+    }
+
+    void HandleCubesRegrouped()
+    {
+        if (blockAutoClear || isProcessingCubesCleared || !TimeManager.instance.playHasBegun
+            || TouchInput.activeInstance.NumActiveInteractions > 0) {
+            return;
+        }
+        CubeGroup whole = CubeContainer.activeInstance.GetAllWholeGroups().FirstOrDefault(CanClear);
+        if (whole != null) {
+            StartCoroutine(Clear(whole, null, CubesCleared.ClearingCause.AUTO));
+        }
+    }
+
+    static bool CanClear(CubeGroup group)
+    {
+        return group.Size >= CubeContainer.minGroupSizeToClear && !ColourUtils.IsInvalidOrGrey(group.colour);
+    }
+
+    /// <summary>
+    /// Clears the cube's group through the whole clear, and ends when it is done.
+    /// </summary>
+    public IEnumerator ClearWholeGroupEnumerator(Cube cube)
+    {
+        return Clear(CubeContainer.activeInstance.CalculateGroup(cube), null, CubesCleared.ClearingCause.AUTO);
+    }
+
+    IEnumerator Clear(CubeGroup group, CubeInteraction interaction, CubesCleared.ClearingCause cause)
+    {
+        CubesCleared cleared = new CubesCleared();
+        cleared.group = group;
+        cleared.colour = group.colour;
+        cleared.interaction = interaction;
+        cleared.clearedBy = cause;
+        cleared.clearedByPlayerInput = interaction != null;
+        cleared.realtimeSinceStartupAtEvent = Time.realtimeSinceStartup;
+        cleared.colourIsWhole = CubeContainer.activeInstance.IsGroupWhole(group);
+
+        clearsInProgress++;
+        try {
+            yield return StartCoroutine(GroupActivationHandler.ActivateGroup(this, cleared));
+        } finally {
+            clearsInProgress--;
+        }
+    }
+}
