@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using LORROTECUtil;
 using UnityEngine;
@@ -48,6 +49,8 @@ namespace Host
                     case "play": return Play();
                     case "drag": return Drag(Int(words, 1), Int(words, 2), Int(words, 3), Int(words, 4));
                     case "tap": return Drag(Int(words, 1), Int(words, 2), 0, 0);
+                    case "click": return Click(string.Join(" ", words, 1, words.Length - 1));
+                    case "key": return Key(Word(words, 1));
                     case "wait": return Wait(float.Parse(Word(words, 1), CultureInfo.InvariantCulture));
                     case "quit": quit = true; return "";
                     default: return "unknown command: " + words[0];
@@ -63,6 +66,32 @@ namespace Host
         string Play()
         {
             TimeManager.instance.StartGame();
+            Step(SettleFrames);
+            return "";
+        }
+
+        /// <summary>
+        /// Clicks the visible button of that name, or else the IMGUI button with that text.
+        /// </summary>
+        string Click(string name)
+        {
+            GameObject button = UICamera.Clickables().FirstOrDefault(go => go.name == name);
+            if (button != null) {
+                UICamera.SimulateClick(button);
+            } else {
+                EngineHost.ClickGUIButton(name);
+            }
+            Step(SettleFrames);
+            return "";
+        }
+
+        string Key(string name)
+        {
+            KeyCode key;
+            if (!Enum.TryParse(name, true, out key)) {
+                return "unknown key: " + name;
+            }
+            EngineHost.PressKey(key);
             Step(SettleFrames);
             return "";
         }
@@ -127,6 +156,10 @@ namespace Host
             }
             if (Scoring.activeInstance != null) {
                 screen.AppendLine("score: " + Scoring.activeInstance.score);
+            }
+            List<string> buttons = UICamera.Clickables().Select(go => go.name).ToList();
+            if (buttons.Count > 0) {
+                screen.AppendLine("buttons: " + string.Join(", ", buttons));
             }
             foreach (GameObject go in EngineHost.SceneObjects) {
                 string text = VisibleText(go);

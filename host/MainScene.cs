@@ -57,6 +57,9 @@ namespace Host
             scoring.SetActive(true);
             gameMode.SetActive(true);
             ClearFeedback.Build();
+            SpawnScene.Build(options);
+            ProfileScene.Build(options);
+            UnitTestScene.Build(options);
         }
 
         public static GameObject Inactive(string name)
