@@ -47,6 +47,8 @@ namespace Host
                 switch (words[0]) {
                     case "show": return Show();
                     case "play": return Play();
+                    case "restart": return RoundCommand(() => TimeManager.instance.RestartGame());
+                    case "leave": return RoundCommand(() => TimeManager.instance.QuitGame());
                     case "drag": return Drag(Int(words, 1), Int(words, 2), Int(words, 3), Int(words, 4));
                     case "tap": return Drag(Int(words, 1), Int(words, 2), 0, 0);
                     case "click": return Click(string.Join(" ", words, 1, words.Length - 1));
@@ -92,6 +94,16 @@ namespace Host
                 return "unknown key: " + name;
             }
             EngineHost.PressKey(key);
+            Step(SettleFrames);
+            return "";
+        }
+
+        /// <summary>
+        /// Restarts or leaves the round, as the pause menu's buttons will once the menus are in.
+        /// </summary>
+        string RoundCommand(Action action)
+        {
+            action();
             Step(SettleFrames);
             return "";
         }
@@ -157,7 +169,13 @@ namespace Host
             if (Scoring.activeInstance != null) {
                 screen.AppendLine("score: " + Scoring.activeInstance.score);
             }
-            List<string> buttons = UICamera.Clickables().Select(go => go.name).ToList();
+            TimeManager round = TimeManager.instance;
+            if (round.isPlaying || round.isGameEnding) {
+                screen.AppendLine(round.useTimer
+                    ? "time: " + Mathf.CeilToInt(Mathf.Max(round.timeRemaining, 0))
+                    : "moves: " + round.movesRemaining);
+            }
+            List<string> buttons = UICamera.Clickables().Select(go => go.name).Concat(GUI.buttonsDrawn).ToList();
             if (buttons.Count > 0) {
                 screen.AppendLine("buttons: " + string.Join(", ", buttons));
             }

@@ -7,9 +7,15 @@ namespace Host
     /// </summary>
     public class HostOptions
     {
-        public const string Usage = "usage: Host [--seed N]";
+        public const string Usage = "usage: Host [--seed N] [--moves N] [--limited-clears N] [--limited-moves N] [--unit-tests] [--example] [--spawn NAME]";
 
         public int seed = Environment.TickCount;
+        public int moves;
+        public int limitedClears;
+        public int limitedMoves;
+        public string spawn = "blended";
+        public bool unitTests;
+        public bool example;
 
         public static HostOptions Parse(string[] args)
         {
@@ -18,6 +24,24 @@ namespace Host
                 switch (args[i]) {
                     case "--seed":
                         options.seed = int.Parse(Value(args, ++i));
+                        break;
+                    case "--moves":
+                        options.moves = int.Parse(Value(args, ++i));
+                        break;
+                    case "--limited-clears":
+                        options.limitedClears = int.Parse(Value(args, ++i));
+                        break;
+                    case "--spawn":
+                        options.spawn = SpawnScene.Check(Value(args, ++i));
+                        break;
+                    case "--limited-moves":
+                        options.limitedMoves = int.Parse(Value(args, ++i));
+                        break;
+                    case "--unit-tests":
+                        options.unitTests = true;
+                        break;
+                    case "--example":
+                        options.example = true;
                         break;
                     default:
                         throw new ArgumentException("unknown option " + args[i]);

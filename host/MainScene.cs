@@ -57,6 +57,7 @@ namespace Host
             scoring.SetActive(true);
             gameMode.SetActive(true);
             ClearFeedback.Build();
+            RoundScene.Build(options);
             SpawnScene.Build(options);
             ProfileScene.Build(options);
             UnitTestScene.Build(options);

@@ -9,6 +9,20 @@ public static class ColourUtils
         Colour.BLUE, Colour.GREEN, Colour.ORANGE, Colour.PURPLE, Colour.RED, Colour.YELLOW, Colour.UNICORN
     };
 
+    /// <summary>
+    /// The colours cubes are played in. UNICORN stands for any colour (a toy mission of any
+    /// colour, ToyBoxUI) and is not one of them.
+    /// </summary>
+    public static System.Collections.Generic.IEnumerable<Colour> Colours
+    {
+        get { return ALLColours.Where(c => c != Colour.UNICORN); }
+    }
+
+    public static Colour RandomColour()
+    {
+        return Colours.ToList().RandomItem();
+    }
+
     public static bool IsInvalidOrGrey(Colour colour)
     {
         return colour == Colour.GREY || colour == Colour.INVALID || colour == Colour.DISABLED;

@@ -107,6 +107,22 @@ public class Cube : MonoBehaviour
         return new ColRow(column, row);
     }
 
+    /// <summary>
+    /// The cubes beside this one (not wrapping round the board's edges).
+    /// </summary>
+    public List<Cube> GetAdjacentCubes()
+    {
+        return cubeContainer.GetAdjacentCubes(this);
+    }
+
+    /// <summary>
+    /// The up to eight cubes around this one, corners included.
+    /// </summary>
+    public List<Cube> GetCubesSurrounding()
+    {
+        return cubeContainer.GetCubesSurrounding(this);
+    }
+
     public void ChangeGroupMembership(CubeGroup newGroup)
     {
         bool changed = !Equals(newGroup, group);

@@ -132,7 +132,7 @@ public static class CubeContainerUtils
   public static List<Pair<int, Colour>> GetColourPopularityAsSortedList(this CubeContainer cc, IEnumerable<Cube> ignoreList)
   {
     List<Pair<int, Colour>> colourLists = new List<Pair<int, Colour>>();
-    foreach (Colour colour in ColourUtils.ALLColours)
+    foreach (Colour colour in ColourUtils.Colours)
     {
       if (ColourUtils.IsInvalidOrGrey(colour))
         continue;

@@ -17,7 +17,7 @@ public class CurveTween
 	/// Moves target by translate along curve. speed multiplies the duration, so duration 0.5 with
 	/// speed 2 takes 1 second.
 	/// </summary>
-	public IEnumerator RunAnimation(Transform target, Vector3 translate, float speed)
+	public IEnumerator RunAnimation(Transform target, Vector3 translate, float speed = 1f)
 	{
 		if(sound == null)
 		{

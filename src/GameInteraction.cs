@@ -83,6 +83,17 @@ public class GameInteraction : MonoBehaviour
         return Clear(CubeContainer.activeInstance.CalculateGroup(cube), null, CubesCleared.ClearingCause.AUTO);
     }
 
+    /// <summary>
+    /// When the round ends, the groups left on the board clear one after another as end-of-round
+    /// clears.
+    /// </summary>
+    public IEnumerator ClearGroupsAtEndOfRound()
+    {
+        foreach (CubeGroup group in CubeContainer.activeInstance.GetAllGroups().Where(CanClear).ToList()) {
+            yield return StartCoroutine(Clear(group, null, CubesCleared.ClearingCause.END_GAME));
+        }
+    }
+
     IEnumerator Clear(CubeGroup group, CubeInteraction interaction, CubesCleared.ClearingCause cause)
     {
         CubesCleared cleared = new CubesCleared();

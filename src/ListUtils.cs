@@ -7,9 +7,22 @@ public static class ListUtils
         return System.Linq.Enumerable.Contains(list, item);
     }
 
-    public static T RandomItem<T>(IList<T> list)
+    public static T RandomItem<T>(this IList<T> list)
     {
         return list[UnityEngine.Random.Range(0, list.Count)];
+    }
+
+    /// <summary>
+    /// The item at index, or at the nearest end when index is outside the list.
+    /// </summary>
+    public static T GetClamped<T>(this IList<T> list, int index)
+    {
+        return list[UnityEngine.Mathf.Clamp(index, 0, list.Count - 1)];
+    }
+
+    public static int CountSize<T>(this IEnumerable<T> list)
+    {
+        return System.Linq.Enumerable.Count(list);
     }
 
     /// <summary>
@@ -23,5 +36,31 @@ public static class ListUtils
             list[i] = list[j];
             list[j] = item;
         }
+    }
+
+    /// <summary>
+    /// True when both hold the same items, each as many times, in any order.
+    /// </summary>
+    public static bool ScrambledEquals<T>(this IEnumerable<T> list1, IEnumerable<T> list2)
+    {
+        Dictionary<T, int> counts = new Dictionary<T, int>();
+        foreach (T item in list1) {
+            int n;
+            counts.TryGetValue(item, out n);
+            counts[item] = n + 1;
+        }
+        foreach (T item in list2) {
+            int n;
+            if (!counts.TryGetValue(item, out n) || n == 0) {
+                return false;
+            }
+            counts[item] = n - 1;
+        }
+        foreach (int n in counts.Values) {
+            if (n != 0) {
+                return false;
+            }
+        }
+        return true;
     }
 }

@@ -39,6 +39,20 @@ public class Palette
         get { return activeColours[UnityEngine.Random.Range(0, activeColours.Count)]; }
     }
 
+    public Colour RandomColorNot(Colour colour)
+    {
+        return RandomColorNot(new List<Colour> { colour });
+    }
+
+    /// <summary>
+    /// A random active colour not in the list; any active colour when the list holds them all.
+    /// </summary>
+    public Colour RandomColorNot(List<Colour> coloursToAvoid)
+    {
+        List<Colour> left = activeColours.FindAll(c => !coloursToAvoid.Contains(c));
+        return left.Count > 0 ? left.RandomItem() : RandomColour;
+    }
+
     public void Reset()
     {
         _activeColours = new List<Colour>(colours);

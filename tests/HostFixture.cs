@@ -22,7 +22,7 @@ namespace Game.Tests
             return host;
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             if (host != null) {
                 host.Close();

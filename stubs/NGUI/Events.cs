@@ -29,14 +29,12 @@ public class UICamera : MonoBehaviour
 	public static IEnumerable<GameObject> Clickables()
 	{
 		List<GameObject> found = new List<GameObject>();
-		foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(Collider)))
+		foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
 		{
-			Collider col = (Collider)o;
-			GameObject go = col.gameObject;
-			if (!col.enabled || !go.activeInHierarchy || found.Contains(go)) continue;
-			if (IsClickable(go)) found.Add(go);
+			GameObject go = (GameObject)o;
+			Collider col = go.GetComponent<Collider>();
+			if (col != null && col.enabled && IsClickable(go)) found.Add(go);
 		}
-		found.Sort((a, b) => a.GetInstanceID().CompareTo(b.GetInstanceID()));
 		return found;
 	}
 

@@ -1,10 +1,33 @@
-// Stand-in for Unity's immediate-mode GUI (GUI.Button answers the host's clicks, Event) and the text components (TextMesh, GUIText, Font, UnityEngine.UI.Text), which keep their values.
+// Stand-in for Unity's immediate-mode GUI (GUI.Button answers the host's clicks and lists the buttons drawn in the last frame, Event) and the text components (TextMesh, GUIText, Font, UnityEngine.UI.Text), which keep their values.
 namespace UnityEngine
 {
     public sealed class GUI
     {
+        static readonly System.Collections.Generic.List<string> s_Buttons = new System.Collections.Generic.List<string>();
+        static int s_ButtonsFrame = -1;
+        static object s_ButtonsScene;
+
         // True once when the host has clicked the button with this text.
-        public static bool Button(Rect position, string text) { return EngineHost.ConsumeGUIClick(text); }
+        public static bool Button(Rect position, string text)
+        {
+            if (s_ButtonsFrame != Time.frameCount || s_ButtonsScene != FirstObject())
+            {
+                s_Buttons.Clear();
+                s_ButtonsFrame = Time.frameCount;
+                s_ButtonsScene = FirstObject();
+            }
+            s_Buttons.Add(text);
+            return EngineHost.ConsumeGUIClick(text);
+        }
+
+        // Stand-in only: the texts of the buttons drawn in the last frame, for the host's show.
+        public static System.Collections.Generic.IList<string> buttonsDrawn
+        {
+            get { return s_ButtonsFrame == Time.frameCount && s_ButtonsScene == FirstObject() ? s_Buttons.AsReadOnly() : new string[0]; }
+        }
+
+        // The oldest object tells one engine run from the next, whose frames count from 0 again.
+        static object FirstObject() { return EngineCore.gameObjects.Count > 0 ? EngineCore.gameObjects[0] : null; }
         public static void Label(Rect position, string text) { }
         public static void Box(Rect position, string text) { }
     }
