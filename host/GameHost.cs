@@ -23,6 +23,7 @@ namespace Host
         {
             EngineHost.Reset();
             UnityEngine.Random.InitState(options.seed);
+            PlayerPrefs.filePath = options.prefs;
             EngineHost.RegisterScene(MainScene.Name, () => MainScene.Build(options));
             EngineHost.LoadScene(MainScene.Name);
             Step(1);
@@ -165,6 +166,13 @@ namespace Host
                     screen.Append(' ').Append(col % 10);
                 }
                 screen.AppendLine();
+                string quips = string.Join(" ", cc.table.SelectMany(cube => QuipTypes(cube)));
+                if (quips.Length > 0) {
+                    screen.AppendLine("quips: " + quips);
+                }
+            }
+            foreach (string line in ToyScene.ShowLines()) {
+                screen.AppendLine(line);
             }
             if (Scoring.activeInstance != null) {
                 screen.AppendLine("score: " + Scoring.activeInstance.score);
@@ -225,6 +233,15 @@ namespace Host
                 return uiText.text;
             }
             return null;
+        }
+
+        static IEnumerable<string> QuipTypes(Cube cube)
+        {
+            foreach (Quip.QuipType type in Enum.GetValues(typeof(Quip.QuipType))) {
+                if (cube.GetQuipType(type) != null) {
+                    yield return "(" + cube.column + "," + cube.row + ")" + type;
+                }
+            }
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace Host
     /// </summary>
     public class HostOptions
     {
-        public const string Usage = "usage: Host [--seed N] [--moves N] [--limited-clears N] [--limited-moves N] [--unit-tests] [--example] [--spawn NAME]";
+        public const string Usage = "usage: Host [--seed N] [--moves N] [--limited-clears N] [--limited-moves N] [--unit-tests] [--example] [--spawn NAME] [--prefs PATH] [--leaderboard]";
 
         public int seed = Environment.TickCount;
         public int moves;
@@ -16,6 +16,8 @@ namespace Host
         public string spawn = "blended";
         public bool unitTests;
         public bool example;
+        public string prefs;
+        public bool leaderboard;
 
         public static HostOptions Parse(string[] args)
         {
@@ -42,6 +44,12 @@ namespace Host
                         break;
                     case "--example":
                         options.example = true;
+                        break;
+                    case "--prefs":
+                        options.prefs = Value(args, ++i);
+                        break;
+                    case "--leaderboard":
+                        options.leaderboard = true;
                         break;
                     default:
                         throw new ArgumentException("unknown option " + args[i]);

@@ -58,8 +58,10 @@ namespace Host
             gameMode.SetActive(true);
             ClearFeedback.Build();
             RoundScene.Build(options);
+            QuipScene.Build(options);
             SpawnScene.Build(options);
             ProfileScene.Build(options);
+            ToyScene.Build(options);
             UnitTestScene.Build(options);
         }
 

@@ -113,7 +113,7 @@ namespace Host
             skill.shitEndGameScore = 2000;
             Set(skill, "upperScoreCurve", Curve(0, 0, 1, 1));
             Set(skill, "shitScoreCurve", Curve(0, 0, 1, 1));
-            Set(skill, "randomBooster", Curve(0, -0.2f, 1, 0.2f));
+            Set(skill, "randomBooster", Curve(0, 0, 1, 0.2f));
             Set(skill, "groupSizeLuckBoostCurve", Curve(2, 0, 10, 0.3f));
             return skill;
         }
@@ -154,17 +154,15 @@ namespace Host
         }
 
         /// <summary>
-        /// Every colour alike, with a little of the most and least popular.
+        /// Every colour alike.
         /// </summary>
         static SpawnToolWeightedColour WeightedColourTool()
         {
             SpawnToolWeightedColour tool = ScriptableObject.CreateInstance<SpawnToolWeightedColour>();
             tool.weightings = new[] {
-                ManualWeight(ColourRandomiser.ColourWeight.BLUE, 2), ManualWeight(ColourRandomiser.ColourWeight.GREEN, 2),
-                ManualWeight(ColourRandomiser.ColourWeight.ORANGE, 2), ManualWeight(ColourRandomiser.ColourWeight.PURPLE, 2),
-                ManualWeight(ColourRandomiser.ColourWeight.RED, 2), ManualWeight(ColourRandomiser.ColourWeight.YELLOW, 2),
-                ManualWeight(ColourRandomiser.ColourWeight.MOST_POPULAR, 1),
-                ManualWeight(ColourRandomiser.ColourWeight.LEAST_POPULAR, 1)
+                ManualWeight(ColourRandomiser.ColourWeight.BLUE, 1), ManualWeight(ColourRandomiser.ColourWeight.GREEN, 1),
+                ManualWeight(ColourRandomiser.ColourWeight.ORANGE, 1), ManualWeight(ColourRandomiser.ColourWeight.PURPLE, 1),
+                ManualWeight(ColourRandomiser.ColourWeight.RED, 1), ManualWeight(ColourRandomiser.ColourWeight.YELLOW, 1)
             };
             return tool;
         }

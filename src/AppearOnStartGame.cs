@@ -14,6 +14,11 @@ public class AppearOnStartGame : MonoBehaviour
 		gameObject.SetActive(false);
 	}
 
+	void OnDestroy()
+	{
+		TimeManager.OnStartGame -= StartPlay;
+	}
+
 	protected void StartPlay()
 	{
 		gameObject.SetActive(true);

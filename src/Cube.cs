@@ -196,6 +196,7 @@ public class Cube : MonoBehaviour
     /// </summary>
     public void Cleared(float scaleUpTime, float delay)
     {
+        RemoveAllQuips();
         ChangeGroupMembership(null);
         DoScaleUpAnimation(scaleUpTime, delay + cubeContainer.cubeScaleUpDelay);
     }
@@ -227,6 +228,7 @@ public class Cube : MonoBehaviour
 
     public void StopScaling()
     {
+        iTween.Stop(gameObject, "scale");
         if (scaling != null) {
             StopCoroutine(scaling);
             scaling = null;
@@ -235,6 +237,25 @@ public class Cube : MonoBehaviour
             transform.localScale = baseScale;
             IsScalingUp = false;
         }
+    }
+
+    /// <summary>
+    /// Marks the cube as scaled by someone else, so that coming to rest puts its scale back.
+    /// </summary>
+    public void StartScaling()
+    {
+        IsScalingUp = true;
+    }
+
+    /// <summary>
+    /// Scales the cube to sizeFactor times its base scale with an iTween.
+    /// </summary>
+    public void ScaleToSize(bool grow, float sizeFactor, iTween.EaseType ease, float time, float delay, bool ignoreTimeScale = false)
+    {
+        StopScaling();
+        IsScalingUp = grow;
+        iTween.ScaleTo(gameObject, iTween.Hash("scale", baseScale * sizeFactor, "time", time, "delay", delay,
+            "easetype", ease, "ignoretimescale", ignoreTimeScale));
     }
 
     public void ResetScale()
@@ -258,21 +279,76 @@ public class Cube : MonoBehaviour
         scaling = null;
     }
 
+    public static event Action<Quip> newQuipAttached;
+
+    public Quip.QuipType previouslyActivatedQuipType { get; set; }
+
     public bool HasQuips { get { return quips.Count > 0; } }
 
-    public bool CanActivateQuip { get { return HasQuips; } }
+    /// <summary>
+    /// A tap fires the cube's quips, unless one is already going off. The paint bucket is fired by
+    /// a drag, never by a tap.
+    /// </summary>
+    public bool CanActivateQuip
+    {
+        get { return HasQuips && !QuipsAreActive && quips.Exists(q => q.Type != Quip.QuipType.PAINTER_BUCKET); }
+    }
 
-    public bool QuipsAreActive { get { return quips.Exists(q => q.isActivating); } }
+    public bool QuipsAreActive { get { return quips.Exists(q => q.IsActivating); } }
 
     public void ActivateQuip(CubeInteraction interaction)
     {
         foreach (Quip quip in quips.ToArray()) {
-            quip.Activate(interaction);
+            if (quip.Type != Quip.QuipType.PAINTER_BUCKET) {
+                quip.Activate(interaction);
+            }
         }
     }
 
+    public Quip GetQuipType(Quip.QuipType type)
+    {
+        return quips.Find(q => q.Type == type);
+    }
+
+    /// <summary>
+    /// Puts a new quip of the type on the cube, made from the board's prefab for it.
+    /// </summary>
+    public void AttachQuip(Quip.QuipType type)
+    {
+        Quip quip = Instantiate(cubeContainer.quipSettings.PrefabFor(type)) as Quip;
+        quip.AssignCube(this);
+        quips.Add(quip);
+        if (newQuipAttached != null) {
+            newQuipAttached(quip);
+        }
+    }
+
+    public void RemoveQuip(Quip quip)
+    {
+        quips.Remove(quip);
+        Destroy(quip.gameObject);
+    }
+
+    private void RemoveAllQuips()
+    {
+        foreach (Quip quip in quips.ToArray()) {
+            RemoveQuip(quip);
+        }
+    }
+
+    /// <summary>
+    /// Which of the eight cells around the cube hold a cube of its colour.
+    /// </summary>
+    public Groupage Groupage
+    {
+        get { return GroupageUtils.GetGroupage(this, GetCubesSurrounding().Where(c => c.colour == colour)); }
+    }
+
+    /// <summary>
+    /// "[column,row,COLOUR]", the form the toy box saves and reads back.
+    /// </summary>
     public override string ToString()
     {
-        return "Cube(" + column + "," + row + "," + colour + ")";
+        return "[" + column + "," + row + "," + colour + "]";
     }
 }

@@ -726,6 +726,32 @@ public class CubeContainer : MonoBehaviour
         return GetCube(c, r);
     }
 
+    /// <summary>
+    /// The cube at the row and column, row first; null off the board.
+    /// </summary>
+    public Cube GetCubeByRowCol(int row, int column)
+    {
+        return GetCube(column, row);
+    }
+
+    public CubeContainer cubeData { get { return this; } }
+
+    public IEnumerable<Cube> Cubes { get { return table; } }
+
+    /// <summary>
+    /// The colours of the cubes around the cube, as (count, colour), the most common first; grey and
+    /// the cube's own colour left out.
+    /// </summary>
+    public List<Pair<int, Colour>> GetColourRunsAtCube(Cube cube)
+    {
+        return this.GetCubesSurrounding(cube)
+            .Where(c => c.colour != cube.colour && !ColourUtils.IsInvalidOrGrey(c.colour))
+            .GroupBy(c => c.colour)
+            .Select(g => new Pair<int, Colour>(g.Count(), g.Key))
+            .OrderByDescending(p => p.First)
+            .ToList();
+    }
+
     public Cube GetCube(int column, int row)
     {
         // Out-of-range indices return null instead of throwing.

@@ -59,6 +59,8 @@ public class CubeGroup : IEnumerable<Cube>
         return CubeContainer.activeInstance.IsGroupWhole(this);
     }
 
+    public bool IsWhole { get { return IsCompleteGroup(); } }
+
     public Cube GetRandomCube()
     {
         return ListUtils.RandomItem(cubes);

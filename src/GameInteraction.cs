@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -94,13 +95,24 @@ public class GameInteraction : MonoBehaviour
         }
     }
 
-    IEnumerator Clear(CubeGroup group, CubeInteraction interaction, CubesCleared.ClearingCause cause)
+    /// <summary>
+    /// Clears the cubes a quip set off, a group per colour.
+    /// </summary>
+    public IEnumerator ClearQuipCubes(List<Cube> cubes, CubeInteraction interaction, Quip.QuipType type)
+    {
+        foreach (IGrouping<Colour, Cube> colour in cubes.GroupBy(c => c.colour).ToList()) {
+            yield return StartCoroutine(Clear(new CubeGroup(colour), interaction, CubesCleared.ClearingCause.QUIP, type));
+        }
+    }
+
+    IEnumerator Clear(CubeGroup group, CubeInteraction interaction, CubesCleared.ClearingCause cause, Quip.QuipType quipType = Quip.QuipType.NONE)
     {
         CubesCleared cleared = new CubesCleared();
         cleared.group = group;
         cleared.colour = group.colour;
         cleared.interaction = interaction;
         cleared.clearedBy = cause;
+        cleared.quipTypeThatClearedGroup = quipType;
         cleared.clearedByPlayerInput = interaction != null;
         cleared.realtimeSinceStartupAtEvent = Time.realtimeSinceStartup;
         cleared.colourIsWhole = CubeContainer.activeInstance.IsGroupWhole(group);

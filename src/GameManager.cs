@@ -11,6 +11,19 @@ public class GameManager : MonoBehaviour
     public CubeContainer cubeContainer;
     public TimeManager timeManager;
 
+    /// <summary>
+    /// The colour of the toy box mission being played; INVALID outside missions.
+    /// </summary>
+    public Colour missionColour = Colour.INVALID;
+
+    /// <summary>
+    /// True while a tutorial is being played. The scene holds no tutorial system yet, so never.
+    /// </summary>
+    public bool IsTutorialRunning()
+    {
+        return false;
+    }
+
     void Awake()
     {
         activeInstance = this;

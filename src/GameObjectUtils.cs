@@ -11,4 +11,25 @@ public static class GameObjectUtils
 		pos.z = z;
 		go.transform.localPosition = pos;
 	}
+
+	/// <summary>
+	/// Sets the local rotation about y, leaving x and z.
+	/// </summary>
+	public static void setlry(this GameObject go, float y)
+	{
+		Vector3 euler = go.transform.localEulerAngles;
+		euler.y = y;
+		go.transform.localEulerAngles = euler;
+	}
+
+	/// <summary>
+	/// Puts the object and everything under it on the layer.
+	/// </summary>
+	public static void SetLayerRecursively(this GameObject go, int layer)
+	{
+		go.layer = layer;
+		foreach (Transform child in go.transform) {
+			child.gameObject.SetLayerRecursively(layer);
+		}
+	}
 }

@@ -54,6 +54,11 @@ public class GridStorage<T> : IEnumerable<T>
         return this[((col % Cols) + Cols) % Cols, ((row % Rows) + Rows) % Rows];
     }
 
+    public List<T> GetAll()
+    {
+        return new List<T>(rawData);
+    }
+
     public IEnumerator<T> GetEnumerator()
     {
         return ((IEnumerable<T>)rawData).GetEnumerator();

@@ -63,4 +63,24 @@ public static class ListUtils
         }
         return true;
     }
+
+    public static int IndexOf<T>(IList<T> list, T item)
+    {
+        return list.IndexOf(item);
+    }
+
+    /// <summary>
+    /// A new list of the items in a random order.
+    /// </summary>
+    public static List<T> ToShuffledList<T>(this IEnumerable<T> items)
+    {
+        List<T> list = new List<T>(items);
+        list.Shuffle();
+        return list;
+    }
+
+    public static List<T> ToList<T>(IEnumerable<T> items)
+    {
+        return new List<T>(items);
+    }
 }

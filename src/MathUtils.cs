@@ -26,4 +26,12 @@ public static class MathUtils
         int middle = sorted.Count / 2;
         return sorted.Count % 2 == 1 ? sorted[middle] : (sorted[middle - 1] + sorted[middle]) / 2;
     }
+
+    /// <summary>
+    /// Component by component: (a.x * b.x, a.y * b.y, a.z * b.z).
+    /// </summary>
+    public static Vector3 Multiply(Vector3 a, Vector3 b)
+    {
+        return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+    }
 }

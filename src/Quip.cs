@@ -1,8 +1,10 @@
+using System;
 using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// A power-up sitting on a cube; the player fires it by tapping the cube.
+/// A power-up sitting on a cube. Tapping the cube fires it: it runs its activation, then leaves
+/// its cube and is destroyed.
 /// </summary>
 public abstract class Quip : MonoBehaviour
 {
@@ -22,24 +24,67 @@ public abstract class Quip : MonoBehaviour
         QUIP_GIVER
     }
 
+    public static event Action<Quip> quipActivated;
+
     public abstract QuipType Type { get; }
 
-    public bool isActivating { get; private set; }
+    /// <summary>
+    /// The cube the quip sits on; kept after the quip leaves it.
+    /// </summary>
+    public Cube cubeAttachedTo;
+
+    protected bool isActivating;
+
+    public bool IsActivating { get { return isActivating; } }
+
+    protected virtual void Start()
+    {
+    }
+
+    protected virtual void OnDestroy()
+    {
+        if (isActivating) {
+            ActivationInterrupted();
+        }
+    }
 
     /// <summary>
-    /// Fires the quip.
+    /// Called when the quip is destroyed before its activation ends.
     /// </summary>
+    protected virtual void ActivationInterrupted()
+    {
+    }
+
+    public virtual void AssignCube(Cube cube)
+    {
+        cubeAttachedTo = cube;
+        transform.parent = cube.transform;
+        transform.localPosition = Vector3.zero;
+    }
+
     public void Activate(CubeInteraction interaction)
     {
         StartCoroutine(ProcessActivation(interaction, 1f));
     }
 
-    protected virtual IEnumerator ProcessActivation(CubeInteraction interaction, float speed)
+    protected IEnumerator ProcessActivation(CubeInteraction interaction, float speedModifier)
     {
         isActivating = true;
-        yield return StartCoroutine(DoActivation(interaction, speed));
+        if (quipActivated != null) {
+            quipActivated(this);
+        }
+        cubeAttachedTo.previouslyActivatedQuipType = Type;
+        yield return StartCoroutine(DoActivation(interaction, speedModifier));
         isActivating = false;
+        cubeAttachedTo.RemoveQuip(this);
     }
 
-    protected abstract IEnumerator DoActivation(CubeInteraction interaction, float speed);
+    protected abstract IEnumerator DoActivation(CubeInteraction interaction, float speedModifier);
+
+    protected void PlaySound(AudioClip clip)
+    {
+        if (clip != null && audio != null) {
+            audio.PlayOneShot(clip);
+        }
+    }
 }

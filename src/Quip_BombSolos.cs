@@ -57,7 +57,7 @@ public class Quip_BombSolos : Quip
 						select r;
 
 		allCubes = from r in allCubes
-			 where r != null && ((ColourUtils.IsInvalidOrGrey(r.colour) && !clearGreys) || r == cubeAttachedTo)
+			 where r != null && ((!ColourUtils.IsInvalidOrGrey(r.colour) || clearGreys) || r == cubeAttachedTo)
 						select r;
 		// Boom boom boom! Make the cubes bombs and get in the posiions..
 		List<Cube> allCubesList = allCubes.ToList();

@@ -6,7 +6,7 @@ public class Quip_BombSquare : Quip
 {
 	public override QuipType Type
 	{
-		get { return QuipType.BOMBSOLOS; }
+		get { return QuipType.BOMBSQUARE; }
 	}
 	
 	protected override IEnumerator DoActivation(CubeInteraction interaction, float speedModifier)

@@ -57,8 +57,8 @@ public class Quip_PaintBucket : Quip {
 				colRow.col = -1;
 			}
 		} else {
-			// A drag whose current y is below its start y gives row +1; otherwise row -1.
-			if (interaction.interactionCurrentPos.y < interaction.interactionBeganPos.y) {
+			// A drag up the board (towards higher z) gives row +1; otherwise row -1.
+			if (interaction.interactionCurrentPos.z > interaction.interactionBeganPos.z) {
 				colRow.row = 1;
 			} else {
 				colRow.row = -1;

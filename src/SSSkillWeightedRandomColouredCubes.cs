@@ -88,7 +88,7 @@ public class SSSkillWeightedRandomColouredCubes : ISS
 	}
 	
 	/// <summary>
-	/// Keeps the surrounding colour with the smallest count in colourMap; ties keep the first one
+	/// Keeps the surrounding colour with the largest count in colourMap; ties keep the first one
 	/// seen. The count is bumped so later cubes in this batch see the colour as more common.
 	/// </summary>
 	Colour GetMostPopularColourInList (int[] colourMap, IEnumerable<Cube> surrounding)
@@ -96,7 +96,7 @@ public class SSSkillWeightedRandomColouredCubes : ISS
 		Colour popularColourInList = surrounding.First ().colour;
 		foreach (var cube in surrounding)
 		{
-			if (colourMap[(int)popularColourInList] > colourMap[(int)cube.colour])
+			if (colourMap[(int)popularColourInList] < colourMap[(int)cube.colour])
 			{
 				popularColourInList = cube.colour;
 			}

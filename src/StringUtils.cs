@@ -2,6 +2,11 @@ using System.Globalization;
 
 public static class StringUtils
 {
+	public static string Format(string format, params object[] args)
+	{
+		return string.Format(format, args);
+	}
+
 	/// <summary>
 	/// 1st, 2nd, 3rd, 4th ... 11th, 12th, 13th ... 21st, 22nd.
 	/// </summary>

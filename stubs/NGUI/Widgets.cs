@@ -71,12 +71,6 @@ public class UIAnchor : MonoBehaviour
 	public Side side = Side.Center;
 }
 
-/// <summary>The studio's grid-cell extension: the size a row takes in its grid.</summary>
-public class UIGridCell : MonoBehaviour
-{
-	public Vector2 size;
-}
-
 public class UIGrid : MonoBehaviour
 {
 	public enum Arrangement { Horizontal, Vertical }
