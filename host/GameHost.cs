@@ -29,8 +29,14 @@ namespace Host
             Step(1);
         }
 
+        /// <summary>
+        /// Leaves the round, so that what it set up is put back, and ends the game.
+        /// </summary>
         public void Close()
         {
+            if (TimeManager.instance != null) {
+                TimeManager.instance.QuitGame();
+            }
             EngineHost.Quit();
             EngineHost.Reset();
         }

@@ -7,12 +7,13 @@ namespace Host
     /// </summary>
     public class HostOptions
     {
-        public const string Usage = "usage: Host [--seed N] [--moves N] [--limited-clears N] [--limited-moves N] [--unit-tests] [--example] [--spawn NAME] [--prefs PATH] [--leaderboard]";
+        public const string Usage = "usage: Host [--seed N] [--moves N] [--limited-clears N] [--limited-moves N] [--rare-boosts] [--unit-tests] [--example] [--spawn NAME] [--prefs PATH] [--leaderboard]";
 
         public int seed = Environment.TickCount;
         public int moves;
         public int limitedClears;
         public int limitedMoves;
+        public bool rareBoosts;
         public string spawn = "blended";
         public bool unitTests;
         public bool example;
@@ -35,6 +36,9 @@ namespace Host
                         break;
                     case "--spawn":
                         options.spawn = SpawnScene.Check(Value(args, ++i));
+                        break;
+                    case "--rare-boosts":
+                        options.rareBoosts = true;
                         break;
                     case "--limited-moves":
                         options.limitedMoves = int.Parse(Value(args, ++i));

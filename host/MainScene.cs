@@ -59,6 +59,7 @@ namespace Host
             ClearFeedback.Build();
             RoundScene.Build(options);
             QuipScene.Build(options);
+            BoostScene.Build(options);
             SpawnScene.Build(options);
             ProfileScene.Build(options);
             ToyScene.Build(options);

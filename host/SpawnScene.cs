@@ -42,7 +42,7 @@ namespace Host
                 case "dumb": Push(Dumb()); break;
                 case "skill-random": Push(SkillRandom()); break;
                 case "group-gaps": Push(new SSGroupColoursInGaps()); break;
-                case "intro": Push(ScriptableObject.CreateInstance<SSIntroduceColoursWithGrey>()); break;
+                case "intro": IntroThenSkill(); break;
                 case "whole-colour": PushOnStart(WholeColour()); break;
                 case "luck": PushOnStart(Luck()); break;
                 case "grey": GreyStart(); break;
@@ -58,6 +58,22 @@ namespace Host
         {
             GameObject go = MainScene.Inactive("SpawnSystem");
             go.AddComponent<PushSpawnSystemOnStart>().weightedSpawner = asset;
+            go.SetActive(true);
+        }
+
+        /// <summary>
+        /// The grey intro first; once it has no grey left, the skill-weighted system goes on top.
+        /// </summary>
+        static void IntroThenSkill()
+        {
+            SSSkillWeightedPrototyping skill = ScriptableObject.CreateInstance<SSSkillWeightedPrototyping>();
+            Set(skill, "numCubesToPutIntoGroups", Curve(2, 1, 10, 5));
+            skill.customSpawningTool = WeightedColourTool();
+
+            GameObject go = MainScene.Inactive("SpawnSystemWithIntro");
+            PushSpawnSystemOnStartWithIntro push = go.AddComponent<PushSpawnSystemOnStartWithIntro>();
+            push.introSpawnSystem = ScriptableObject.CreateInstance<SSIntroduceColoursWithGrey>();
+            push.upgradedSpawnSystem = skill;
             go.SetActive(true);
         }
 

@@ -18,8 +18,14 @@ public class BoostLessColours : Boost {
 		TimeManager.BeforeStartGame -= HandleScoringBeforeStartGame;
 		TimeManager.OnStartGame -= HandleScoringOnStartGame;
 		_enabled = false;
-		// Restores the full palette so removed colours come back once the boost is off.
+		// Restores the full palette so removed colours come back once the boost is off, and the
+		// spawn system that the shuffle bag replaced for the round.
 		CubeContainer.activeInstance.palette.Reset();
+		if(_defaultSpawnSystem != null){
+			scoring.cubeContainer.PopSpawnSystem();
+			scoring.cubeContainer.PushSpawnSystem(_defaultSpawnSystem);
+			_defaultSpawnSystem = null;
+		}
 	}
 	
 	public void HandleScoringBeforeStartGame(){

@@ -23,6 +23,14 @@ public static class ColourUtils
         return Colours.ToList().RandomItem();
     }
 
+    /// <summary>
+    /// A random colour other than the one given; INVALID leaves any colour.
+    /// </summary>
+    public static Colour RandomColourNot(Colour notColour)
+    {
+        return Colours.Where(c => c != notColour).ToList().RandomItem();
+    }
+
     public static bool IsInvalidOrGrey(Colour colour)
     {
         return colour == Colour.GREY || colour == Colour.INVALID || colour == Colour.DISABLED;

@@ -59,7 +59,7 @@ public class DoodadGroupSelector : DoodadSelector {
 	
 	public override void HandleOnCubesPickedUp (IEnumerable<Cube> cubes) {
 		foreach (var cube in cubes) {
-			GetGroupForColour(cube.colour).CubeWasPickedUp(cube);
+			GetGroupForColour(cube.colour)?.CubeWasPickedUp(cube);
 		}
 	}
 	
@@ -71,7 +71,7 @@ public class DoodadGroupSelector : DoodadSelector {
 	public override void CubesRespawned(List<Cube> cubes) {
 		//Do the old colours first
 		foreach (var cube in cubes) {
-			GetGroupForColour(cube.previousColour).CubesDidClear(cubes);
+			GetGroupForColour(cube.previousColour)?.CubesDidClear(cubes);
 		}
 		
 		//And then update
@@ -85,13 +85,13 @@ public class DoodadGroupSelector : DoodadSelector {
 	}
 	
 	public override IEnumerable<Doodad> GetDoodadsOnGroup(CubeGroup group) {
-		return GetGroupForColour(group.colour).GetDoodadsOnGroup(group);
+		return GetGroupForColour(group.colour)?.GetDoodadsOnGroup(group) ?? new List<Doodad>();
 	}
 	
 	void UpdateAll() {
 		var cubeGroups = CubeContainerUtils.GetGroupsOfColours(CubeContainer.activeInstance, 1);
 		foreach (var d in cubeGroups){
-			GetGroupForColour(d.colour).UpdateDoodadsForGroup(d);
+			GetGroupForColour(d.colour)?.UpdateDoodadsForGroup(d);
 		}
 		
 		//Clear any too small groups

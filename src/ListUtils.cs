@@ -83,4 +83,13 @@ public static class ListUtils
     {
         return new List<T>(items);
     }
+
+    /// <summary>
+    /// A random item other than the one given (any item when it is the only one).
+    /// </summary>
+    public static T RandomItemNot<T>(this List<T> list, T not)
+    {
+        List<T> others = list.FindAll(item => !EqualityComparer<T>.Default.Equals(item, not));
+        return others.Count > 0 ? others.RandomItem() : list.RandomItem();
+    }
 }

@@ -53,6 +53,14 @@ public class Palette
         return left.Count > 0 ? left.RandomItem() : RandomColour;
     }
 
+    /// <summary>
+    /// Takes a random colour out of the active colours, until Reset.
+    /// </summary>
+    public void RemoveRandomOption()
+    {
+        activeColours.RemoveAt(UnityEngine.Random.Range(0, activeColours.Count));
+    }
+
     public void Reset()
     {
         _activeColours = new List<Colour>(colours);

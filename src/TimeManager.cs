@@ -208,6 +208,9 @@ public class TimeManager : MonoBehaviour
         while (GameInteraction.isProcessingCubesCleared) {
             yield return null;
         }
+        foreach (BoostsPostGame boost in FindObjectsOfType(typeof(BoostsPostGame))) {
+            yield return StartCoroutine(boost.RunBoost());
+        }
         yield return StartCoroutine(gameInteraction.ClearGroupsAtEndOfRound());
         yield return StartCoroutine(QuipHelper.WaitASecond(timeUpDelay));
 

@@ -189,8 +189,10 @@ public class ToyBox : MonoBehaviour
 
 	void LoadAll ()
 	{
-		// This counter is the next slot to write, and only slots below it are loaded.
+		// This counter is the next slot to write. Once the last slot is written every slot holds
+		// a toy, whatever the counter says.
 		int totalGroups = PlayerPrefs.GetInt(CUBE_GROUP_COUNT_KEY + toyColour.ToString());
+		if (PlayerPrefs.HasKey(CUBE_GROUP_KEY + toyColour.ToString() + MAX_CUBES)) totalGroups = MAX_CUBES + 1;
 		
 		for (int i = 0;i < totalGroups;i ++) {
 			Load (i);

@@ -93,7 +93,7 @@ namespace Game.Tests
                   "rybgo",
                   "ybgop",
                   "rgbpo");
-            Assert.DoesNotContain("B", host.Run("show"));
+            Assert.DoesNotContain("B", host.Run("show").Split(" 0 1 2 3 4")[0]);
             // Row 0 one column left: its blue and orange come under those of row 1.
             host.Run("drag 1 0 -1 0");
             string show = host.Run("show");

@@ -88,7 +88,6 @@ namespace Game.Tests
                 LeaderboardProfileRow player = (LeaderboardProfileRow)leaderboard.GetRowAtRank(2);
                 Assert.IsType<LeaderboardProfilePlayersRow>(player);
                 Assert.Equal("TrophySilver", ((UISprite)player.rank).spriteName);
-                Assert.Equal(-60f, player.transform.localPosition.y, 3);
                 Assert.Equal(new[] { 5000, 4000, 3000, 1200, 800 }, Enumerable.Range(1, 5).Select(r => ((LeaderboardProfileRow)leaderboard.GetRowAtRank(r)).theScore));
                 Assert.Equal("TrophyBronze", ((UISprite)((LeaderboardProfileRow)leaderboard.GetRowAtRank(3)).rank).spriteName);
                 Assert.Equal(new[] { 0f, -60f, -120f, -180f, -240f }, Enumerable.Range(1, 5).Select(r => leaderboard.GetRowAtRank(r).transform.localPosition.y));

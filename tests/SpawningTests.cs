@@ -16,6 +16,9 @@ namespace Game.Tests
         // Three unicorns at the bottom left, and no other two neighbours alike but unicorns.
         static readonly string[] UnicornBoard = { "bgouu", "gopry", "uybgo", "urybg", "opryb", "ybgop", "uuupo" };
 
+        // The same with one grey, above the three unicorns.
+        static readonly string[] OneGreyBoard = { "bgouu", "gopry", "uybgo", "urybg", "opryb", ".bgop", "uuupo" };
+
         static readonly Colour[] PaletteColours = ColourUtils.Colours.ToArray();
 
         class Refill
@@ -74,10 +77,11 @@ namespace Game.Tests
             CubeContainer.OnCubesRespawned += handler;
             try {
                 host.Run("tap " + col + " " + row);
+                host.Run("wait 1");
                 // Whole-colour clears may follow, each with its pause.
-                do {
+                for (int i = 0; i < 10 && GameInteraction.isProcessingCubesCleared; i++) {
                     host.Run("wait 1");
-                } while (GameInteraction.isProcessingCubesCleared);
+                }
             } finally {
                 CubeContainer.OnCubesRespawned -= handler;
             }
@@ -139,7 +143,7 @@ namespace Game.Tests
             Round("solos");
             Refill refill = ClearAGroup();
             for (int i = 0; i < refill.cubes.Count; i++) {
-                Assert.DoesNotContain(refill.colours[i], Board.GetAdjacentCubes(refill.cubes[i]).Select(n => n.colour));
+                Assert.DoesNotContain(refill.colours[i], Board.GetAdjacentCubes(refill.cubes[i]).Select(refill.At));
             }
         }
 
@@ -171,9 +175,9 @@ namespace Game.Tests
         public void GroupColoursInGapsSpawnsTheGapsBesideTheirColour()
         {
             List<Colour> spawned = Spawned("group-gaps");
+            Func<Cube, Colour> at = c => spawned[c.row * Board.table.Cols + c.column];
             foreach (Cube cube in Board.table.Where(c => (c.column + c.row) % 2 == 1)) {
-                Colour colour = spawned[cube.row * 5 + cube.column];
-                Assert.Contains(Board.GetAdjacentCubes(cube), n => spawned[n.row * 5 + n.column] == colour);
+                Assert.Contains(Board.GetAdjacentCubes(cube), n => at(n) == at(cube));
             }
         }
 
@@ -192,9 +196,10 @@ namespace Game.Tests
 
             bool complete = false;
             ((SSIntroduceColoursWithGrey)Current).OnComplete += () => complete = true;
-            Paint(UnicornBoard.Select(r => r == "ybgop" ? ".bgop" : r).ToArray());
+            Paint(OneGreyBoard);
             Tap(1, 0);
             Assert.True(complete);
+            Assert.IsType<SSSkillWeightedPrototyping>(Current);
         }
 
         [Fact]
@@ -246,7 +251,7 @@ namespace Game.Tests
         public void GreyStartEndsWhenNoGreyIsLeft()
         {
             Round("grey");
-            Paint(UnicornBoard.Select(r => r == "ybgop" ? ".bgop" : r).ToArray());
+            Paint(OneGreyBoard);
             Tap(1, 0);
             Assert.DoesNotContain(Board.table, c => c.colour == Colour.GREY);
             Assert.IsType<SSBlended>(Current);
@@ -269,12 +274,19 @@ namespace Game.Tests
             Recorder mandatory = new Recorder(), weighted = new Recorder();
             blended.AddMandatorySubSystem(mandatory);
             blended.AddWeightedSubSystem(weighted, 1, 0);
-            host.Run("play");
-            int n = ClearAGroup().cubes.Count;
+            int respawned = 0;
+            Action<List<Cube>> count = cubes => respawned += cubes.Count;
+            CubeContainer.OnCubesRespawned += count;
+            try {
+                host.Run("play");
+                ClearAGroup();
+            } finally {
+                CubeContainer.OnCubesRespawned -= count;
+            }
             blended.RemoveMandatorySubSystem(mandatory);
             blended.RemoveWeightedSubSystem(weighted);
             ClearAGroup();
-            Assert.Equal((1, n), (mandatory.tables, mandatory.refilled));
+            Assert.Equal((1, respawned), (mandatory.tables, mandatory.refilled));
             Assert.Equal((1, 0), (weighted.tables, weighted.refilled));
         }
 

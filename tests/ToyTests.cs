@@ -14,22 +14,19 @@ namespace Game.Tests
         [Fact]
         public void Debugging()
         {
-            Start("--seed", "1", "--prefs", "/tmp/dbg/a.prefs").Run("play");
-            var sel = (DoodadGroupSelector)Board.doodadSelector;
-            output.WriteLine("selector " + (sel != null));
-            var groups = CubeContainerUtils.GetGroupsOfColours(Board, 1).ToList();
-            output.WriteLine("groups " + groups.Count);
-            foreach (var g in groups) {
-                var rules = sel.Red.doodads[0].rules;
-                output.WriteLine(g.colour + " " + g.Count + " head targets " + rules.ProcessRule(g.cubes).Count() + " groupages " + string.Join(",", g.cubes.Select(c => c.Groupage)));
-            }
-            sel.CubesDidRegroup();
-            output.WriteLine("alive " + Object.FindObjectsOfType<Doodad>().Length);
-            foreach (var d in Object.FindObjectsOfType<Doodad>()) output.WriteLine(d.name + " parent " + (d.transform.parent == null ? "none" : d.transform.parent.name) + " cube " + d.GetCube() + " active " + d.gameObject.activeInHierarchy);
-            output.WriteLine(host.Run("show"));
+            Start("--seed", "1", "--prefs", "/tmp/dbg/a.prefs");
+            Application.logMessageReceived += (c, s, t) => output.WriteLine(t + " " + c + " " + (t == LogType.Exception ? s : ""));
+            int calls = 0;
+            System.Action counter = () => calls++;
+            CubeContainer.OnCubesRegrouped += counter;
+            host.Run("play");
+            output.WriteLine("calls " + calls + " alive " + Object.FindObjectsOfType<Doodad>().Length);
             Board.CubesDidChange();
             host.Step(2);
-            output.WriteLine(host.Run("show"));
+            output.WriteLine("calls " + calls + " alive " + Object.FindObjectsOfType<Doodad>().Length);
+            CubeContainer.OnCubesRegrouped -= counter;
+            output.WriteLine(string.Join("|", Host.ToyScene.ShowLines()));
+            foreach (Cube c in Board.table) output.WriteLine(c + " " + c.GetComponentsInChildren<Doodad>().Length + " " + c.transform.childCount);
         }
     }
 }

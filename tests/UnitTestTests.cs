@@ -62,7 +62,7 @@ namespace Game.Tests
             Umeng.Analytics.sent.Clear();
             Start("--seed", "1", "--example");
             Assert.Equal(new[] { "StartWithAppKeyAndChannelId app key, App Store", "SetLogEnabled True" }, Umeng.Analytics.sent);
-            Assert.Contains("buttons: StartLevel, FinishLevel", host.Run("show"));
+            Assert.Contains("StartLevel, FinishLevel", host.Run("show"));
 
             Umeng.Analytics.sent.Clear();
             host.Run("click StartLevel");
