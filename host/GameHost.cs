@@ -24,8 +24,11 @@ namespace Host
             EngineHost.Reset();
             UnityEngine.Random.InitState(options.seed);
             PlayerPrefs.filePath = options.prefs;
+            // The scenes in build order; the game starts at the first.
+            EngineHost.RegisterScene(LaunchScenes.LoadingName, () => LaunchScenes.BuildLoading(options));
+            EngineHost.RegisterScene(LaunchScenes.PreloaderName, () => LaunchScenes.BuildPreloader(options));
             EngineHost.RegisterScene(MainScene.Name, () => MainScene.Build(options));
-            EngineHost.LoadScene(MainScene.Name);
+            EngineHost.LoadScene(LaunchScenes.LoadingName);
             Step(1);
         }
 
@@ -53,9 +56,6 @@ namespace Host
             try {
                 switch (words[0]) {
                     case "show": return Show();
-                    case "play": return Play();
-                    case "restart": return RoundCommand(() => TimeManager.instance.RestartGame());
-                    case "leave": return RoundCommand(() => TimeManager.instance.QuitGame());
                     case "drag": return Drag(Int(words, 1), Int(words, 2), Int(words, 3), Int(words, 4));
                     case "tap": return Drag(Int(words, 1), Int(words, 2), 0, 0);
                     case "click": return Click(string.Join(" ", words, 1, words.Length - 1));
@@ -67,16 +67,6 @@ namespace Host
             } catch (FormatException) {
                 return "bad command: " + line;
             }
-        }
-
-        /// <summary>
-        /// Starts a round as the score screen's Play button will, once the menus are in.
-        /// </summary>
-        string Play()
-        {
-            TimeManager.instance.StartGame();
-            Step(SettleFrames);
-            return "";
         }
 
         /// <summary>
@@ -101,16 +91,6 @@ namespace Host
                 return "unknown key: " + name;
             }
             EngineHost.PressKey(key);
-            Step(SettleFrames);
-            return "";
-        }
-
-        /// <summary>
-        /// Restarts or leaves the round, as the pause menu's buttons will once the menus are in.
-        /// </summary>
-        string RoundCommand(Action action)
-        {
-            action();
             Step(SettleFrames);
             return "";
         }
@@ -172,6 +152,15 @@ namespace Host
                     screen.Append(' ').Append(col % 10);
                 }
                 screen.AppendLine();
+                foreach (TutorialHand hand in UnityEngine.Object.FindObjectsOfType(typeof(TutorialHand))) {
+                    if (hand.isShowing) {
+                        Cube under = cc.GetCubeNearWorldPosition(hand.target);
+                        screen.AppendLine("hand: " + (hand.isDoubleTap ? "double tap " : "tap ") + (under == null ? "" : "(" + under.column + "," + under.row + ")"));
+                    }
+                }
+                foreach (TutorialLine line in UnityEngine.Object.FindObjectsOfType(typeof(TutorialLine))) {
+                    screen.AppendLine("line: (" + line.source.column + "," + line.source.row + ") to (" + line.target.column + "," + line.target.row + ")");
+                }
                 string quips = string.Join(" ", cc.table.SelectMany(cube => QuipTypes(cube)));
                 if (quips.Length > 0) {
                     screen.AppendLine("quips: " + quips);
@@ -184,7 +173,7 @@ namespace Host
                 screen.AppendLine("score: " + Scoring.activeInstance.score);
             }
             TimeManager round = TimeManager.instance;
-            if (round.isPlaying || round.isGameEnding) {
+            if (round != null && (round.isPlaying || round.isGameEnding)) {
                 screen.AppendLine(round.useTimer
                     ? "time: " + Mathf.CeilToInt(Mathf.Max(round.timeRemaining, 0))
                     : "moves: " + round.movesRemaining);

@@ -7,13 +7,15 @@ namespace Host
     /// </summary>
     public class HostOptions
     {
-        public const string Usage = "usage: Host [--seed N] [--moves N] [--limited-clears N] [--limited-moves N] [--rare-boosts] [--unit-tests] [--example] [--spawn NAME] [--prefs PATH] [--leaderboard]";
+        public const string Usage = "usage: Host [--seed N] [--moves N] [--limited-clears N] [--limited-moves N] [--rare-boosts] [--tutorial-done] [--whistle-tutorial] [--unit-tests] [--example] [--spawn NAME] [--prefs PATH] [--leaderboard]";
 
         public int seed = Environment.TickCount;
         public int moves;
         public int limitedClears;
         public int limitedMoves;
         public bool rareBoosts;
+        public bool tutorialDone;
+        public bool whistleTutorial;
         public string spawn = "blended";
         public bool unitTests;
         public bool example;
@@ -36,6 +38,12 @@ namespace Host
                         break;
                     case "--spawn":
                         options.spawn = SpawnScene.Check(Value(args, ++i));
+                        break;
+                    case "--tutorial-done":
+                        options.tutorialDone = true;
+                        break;
+                    case "--whistle-tutorial":
+                        options.whistleTutorial = true;
                         break;
                     case "--rare-boosts":
                         options.rareBoosts = true;

@@ -37,6 +37,7 @@ namespace Host
             container.tallestScreenRatio = AspectRatio.SixteenByNine;
             container.numberOfColumns = 5;
             container.numberOfRows = 7;
+            container.doodadSelector = ToyScene.DoodadSelector(container);
 
             gameManager.spawnSystemManager = spawnSystemManager;
             gameManager.cubeContainer = container;
@@ -60,10 +61,12 @@ namespace Host
             RoundScene.Build(options);
             QuipScene.Build(options);
             BoostScene.Build(options);
+            TutorialScene.Build(options);
             SpawnScene.Build(options);
             ProfileScene.Build(options);
             ToyScene.Build(options);
             UnitTestScene.Build(options);
+            MenuScene.Build(options);
         }
 
         public static GameObject Inactive(string name)

@@ -10,15 +10,18 @@ namespace Host
     /// <summary>
     /// The Main scene's objects for the doodads and toys, with their inspector values: the doodad
     /// selector on the board with a doodad group per colour (the rules the editor tool made,
-    /// built here), the recent-toys strip, and a toy box per colour under "ToyBoxManager".
+    /// built here), the recent-toys strip, the praise for a whole colour, and a toy box per
+    /// colour under "ToyBoxManager".
     /// </summary>
     public static class ToyScene
     {
         public const string ToysLayer = "MadeToys";
 
-        public static void Build(HostOptions options)
+        /// <summary>
+        /// The board's doodad selector, with a rule set per colour, made before the board wakes.
+        /// </summary>
+        public static DoodadSelector DoodadSelector(CubeContainer container)
         {
-            CubeContainer container = GameManager.activeInstance.cubeContainer;
             // Toys copy the mesh of their cubes.
             container.DefaultCube.AddComponent<MeshFilter>().sharedMesh = CubeMesh();
 
@@ -32,12 +35,11 @@ namespace Host
             selector.Green = Group(head, knob, bow);
             selector.Purple = Group(head, knob, bow);
             doodads.SetActive(true);
-            // The board woke before this area was built: hand it its selector as its Awake would.
-            container.doodadSelector = selector;
-            selector.Init();
-            CubeContainer.OnCubesRegrouped += selector.CubesDidRegroup;
-            CubeContainer.OnCubesRespawned += selector.CubesRespawned;
+            return selector;
+        }
 
+        public static void Build(HostOptions options)
+        {
             GameObject strip = MainScene.Inactive("RecentToys");
             strip.transform.localPosition = new Vector3(0, 0, 60);
             RecentToysCollection recent = strip.AddComponent<RecentToysCollection>();
@@ -55,12 +57,28 @@ namespace Host
             recent.stepTweenEase = GoEaseType.QuadOut;
             strip.SetActive(true);
 
+            GameObject praise = MainScene.Inactive("ToyCompleteFeedback");
+            praise.tag = "CompleteToyFeedback";
+            ToyCompleteFeedback feedback = praise.AddComponent<ToyCompleteFeedback>();
+            feedback.feedbackLabel = ClearFeedback.Child(praise, "ToyFeedbackLabel").AddComponent<TextMesh>();
+            feedback.labelOptions = new[] { "太棒了！", "好厉害！", "完美！" };
+            feedback.doScale = true;
+            feedback.doTranslate = true;
+            feedback.doFade = true;
+            feedback.targetScale = Vector3.one * 1.5f;
+            feedback.translateDelta = new Vector3(0, 0, 10);
+            feedback.offset = new Vector3(0, 10, 0);
+            // The first whole colour of the tutorial gets its own words.
+            ChangeToyCompleteFeedbackNextClear firstToy = praise.AddComponent<ChangeToyCompleteFeedbackNextClear>();
+            firstToy.labelToForce = new[] { "你的第一个玩具！" };
+            praise.SetActive(true);
+
             // The toy box screen (ToyBoxManager, with the menus) shows one of these at a time; each
             // box is active when the scene loads, so that it loads its saved toys.
             GameObject boxes = MainScene.Inactive("ToyBoxManager");
             boxes.transform.localPosition = new Vector3(0, 0, -1000);
             foreach (Colour colour in ColourUtils.Colours) {
-                ToyBoxFor(boxes, colour, container.DefaultCube);
+                ToyBoxFor(boxes, colour, GameManager.activeInstance.cubeContainer.DefaultCube);
             }
             boxes.SetActive(true);
         }

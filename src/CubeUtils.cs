@@ -25,4 +25,13 @@ public static class CubeUtils
     {
         return cube.cubeContainer.GetAdjacentCubes(cube).All(c => c.colour != cube.colour);
     }
+
+    /// <summary>
+    /// The square of the number of steps along rows and columns between two cubes.
+    /// </summary>
+    public static int ManhattanDistSq(Cube a, Cube b)
+    {
+        int steps = System.Math.Abs(a.column - b.column) + System.Math.Abs(a.row - b.row);
+        return steps * steps;
+    }
 }

@@ -12,4 +12,15 @@ public static class GameConfiguration
     {
         return Application.isEditor;
     }
+
+    /// <summary>
+    /// Settings a web page's URL carries; a build that is not on a web page has none.
+    /// </summary>
+    public static class AppUrl
+    {
+        public static string MixpanelToken()
+        {
+            return string.Empty;
+        }
+    }
 }

@@ -3,6 +3,16 @@ using UnityEngine;
 public static class GameObjectUtils
 {
 	/// <summary>
+	/// Sets the world y, leaving x and z.
+	/// </summary>
+	public static void sety(this GameObject go, float y)
+	{
+		Vector3 pos = go.transform.position;
+		pos.y = y;
+		go.transform.position = pos;
+	}
+
+	/// <summary>
 	/// Sets the local z, leaving x and y.
 	/// </summary>
 	public static void setlz(this GameObject go, float z)

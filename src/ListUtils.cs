@@ -92,4 +92,12 @@ public static class ListUtils
         List<T> others = list.FindAll(item => !EqualityComparer<T>.Default.Equals(item, not));
         return others.Count > 0 ? others.RandomItem() : list.RandomItem();
     }
+
+    /// <summary>
+    /// The item at the index wrapped around the list, negative indices too.
+    /// </summary>
+    public static T GetWrapped<T>(this IList<T> list, int index)
+    {
+        return list[((index % list.Count) + list.Count) % list.Count];
+    }
 }

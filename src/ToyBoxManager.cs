@@ -15,6 +15,10 @@ public class ToyBoxManager : MonoBehaviour {
 		GroupActivationHandler.OnAfterGroupFinalised += HandleOnGroupFinalised;
 	}
 
+	void OnDestroy () {
+		GroupActivationHandler.OnAfterGroupFinalised -= HandleOnGroupFinalised;
+	}
+
 	public void Show (Colour colour) {		
 		MenuManager.activeInstance.ShowToyBox ();
 		tweenPosition.Play (true);

@@ -88,6 +88,11 @@ public class ToyBoxUI : MonoBehaviour
 		toyBox.onToyAdded = OnToyAdded;
     }
 
+	private void OnDestroy()
+	{
+		TimeManager.OnGameOver -= OnGameOver;
+	}
+
 	private int GetLevel()
 	{
 		return PlayerPrefs.GetInt(PlayerPrefs.GetString("TencentUserID") + LEVEL_KEY + toyColour.ToString(), 0);

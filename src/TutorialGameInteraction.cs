@@ -8,6 +8,10 @@ public class TutorialGameInteraction : MonoBehaviour {
 		Enable ();
 	}
 
+	void OnDestroy () {
+		Disable ();
+	}
+
 	void Disable () {
 		if (catchingGameInteractions) {
 			TouchInput.OnClickCubeEvent -= this.DidClick;

@@ -90,7 +90,8 @@ public class TutorialStep : MonoBehaviour {
 		JustFinished = 0,
 		HidingCubes = 1,
 		AfterCubesHidden = 2,
-		WaitingForNextTutorial = 3
+		WaitingForNextTutorial = 3,
+		IN_PROGRESS_6 = 6
 	}
 	public EnumeratorQueue<CleanupPhases, TutorialStep> CleanUpTutorialEnumeratorQueue = new EnumeratorQueue<CleanupPhases, TutorialStep>();
 

@@ -79,6 +79,7 @@ public class TutorialStep_FirstPlay : TutorialStep {
 		TouchInput.OnTouchDragLockedDirection -= HandleTouchInputOnTouchDragLockedDirection;
 		GroupActivationHandler.OnAfterGroupFinalised -= HandleScoringOnCubesCleared;
 		TimeManager.OnTimeRunsOut -= HandleOnTimeRunsOut;
+		TimeManager.OnStartGame -= HandleStartGame;
 		CubeContainer.OnCubesRegrouped -= HandleCubesRegrouped;
 		Cube.newQuipAttached -= HandleCubeAttachedQuip;
 		Quip.quipActivated -= HandleQuipActivated;

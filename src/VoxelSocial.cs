@@ -26,6 +26,7 @@ public class VoxelSocial : SingletonMonoBehaviour<VoxelSocial> {
 	override protected void Awake() {
 		base.Awake();
 		VS = this;
+		UserProfileManager.DidLoadNewUser += HandleDidLoadNewUser;
 
 		// DontDestroyOnLoad keeps this across scene loads; timePaused starts here, so a resume
 		// without an earlier pause measures from Awake.
@@ -33,6 +34,11 @@ public class VoxelSocial : SingletonMonoBehaviour<VoxelSocial> {
 			timePaused = Time.realtimeSinceStartup;
 			GameObject.DontDestroyOnLoad(this);
 		}
+	}
+
+	override protected void OnDestroy() {
+		UserProfileManager.DidLoadNewUser -= HandleDidLoadNewUser;
+		base.OnDestroy();
 	}
 
 	void Start() {

@@ -14,7 +14,8 @@ namespace Game.Tests
         [Fact]
         public void GambleOnRedPaysForEachRedCubeCleared()
         {
-            Start("--seed", "3").Run("click BoostGambleRed");
+            Start("--seed", "3").Run("click PlayButton");
+            host.Run("click BoostGambleRed");
             host.Run("play");
             Paint(Diagonal);
             Board.table[1, 0].SetColour(Colour.RED);
@@ -28,7 +29,8 @@ namespace Game.Tests
         [Fact]
         public void HeadstartSpawnsGroupedColoursThenGivesTheDefaultBack()
         {
-            Start("--seed", "3").Run("click BoostHeadstart");
+            Start("--seed", "3").Run("click PlayButton");
+            host.Run("click BoostHeadstart");
             host.Run("play");
             Assert.True(Board.GetAllGroups().Count(g => g.Size > 1) >= 5);
             Assert.IsType<SSBlended>(TopSpawnSystem);
@@ -37,7 +39,8 @@ namespace Game.Tests
         [Fact]
         public void LessColoursPlaysTheRoundWithFewerColours()
         {
-            Start("--seed", "3").Run("click BoostLessColours");
+            Start("--seed", "3").Run("click PlayButton");
+            host.Run("click BoostLessColours");
             ISS before = TopSpawnSystem;
             host.Run("play");
             Assert.Equal(4, Board.CalculateColourMap().Count(n => n > 0));
@@ -47,13 +50,15 @@ namespace Game.Tests
             host.Run("wait 8");
             Assert.Same(before, TopSpawnSystem);
             Assert.Equal(6, Board.palette.activeColours.Count);
+            host.Run("click PlayButton");
             Assert.False(Object.FindObjectOfType<UIToggleButton>().isOn);
         }
 
         [Fact]
         public void BombsBoostPutsLineBombsOnTheBoard()
         {
-            Start("--seed", "3").Run("click BoostBombs");
+            Start("--seed", "3").Run("click PlayButton");
+            host.Run("click BoostBombs");
             host.Run("play");
             Cube bombed = Board.table.First(c => c.GetQuipType(Quip.QuipType.BOMBLINE) != null);
             host.Run("tap " + bombed.column + " " + bombed.row);
@@ -64,7 +69,8 @@ namespace Game.Tests
         [Fact]
         public void AtMostTwoBoostsAndNoConflictingPair()
         {
-            Start("--seed", "3").Run("click BoostHeadstart");
+            Start("--seed", "3").Run("click PlayButton");
+            host.Run("click BoostHeadstart");
             host.Run("click BoostLessColours");
             host.Run("click BoostGambleRed");
             host.Run("click BoostBombs");

@@ -13,12 +13,40 @@ namespace Game.Tests
     /// </summary>
     public abstract class HostTest : IDisposable
     {
-        protected GameHost host;
+        protected TestHost host;
+        string freshPrefs;
 
-        protected GameHost Start(params string[] args)
+        /// <summary>
+        /// Starts the game and goes on from the loading screen to the score screen, as a returning
+        /// player who has done the tutorials. Without --prefs the player's prefs start empty.
+        /// </summary>
+        protected TestHost Start(params string[] args)
+        {
+            return StartNewPlayer(args.Concat(new[] { "--tutorial-done" }).ToArray());
+        }
+
+        /// <summary>
+        /// The same for a player who has not done the game's tutorial yet.
+        /// </summary>
+        protected TestHost StartNewPlayer(params string[] args)
+        {
+            Launch(args);
+            host.Run("click Background");
+            UserProfileManager.instance.currentUserProfile.CompletedTutorialItem(int.MaxValue);
+            return host;
+        }
+
+        /// <summary>
+        /// Starts the game at its first scene, the loading screen.
+        /// </summary>
+        protected TestHost Launch(params string[] args)
         {
             UnityEngine.Debug.printToConsole = false;
-            host = new GameHost(HostOptions.Parse(args));
+            if (Array.IndexOf(args, "--prefs") < 0) {
+                freshPrefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "test-" + Guid.NewGuid().ToString("N") + ".prefs");
+                args = args.Concat(new[] { "--prefs", freshPrefs }).ToArray();
+            }
+            host = new TestHost(HostOptions.Parse(args));
             return host;
         }
 
@@ -26,6 +54,9 @@ namespace Game.Tests
         {
             if (host != null) {
                 host.Close();
+            }
+            if (freshPrefs != null) {
+                System.IO.File.Delete(freshPrefs);
             }
         }
 
@@ -67,6 +98,37 @@ namespace Game.Tests
                 return Colour.GREY;
             }
             return ColourUtils.ALLColours.First(c => c.ToString()[0] == char.ToUpperInvariant(letter));
+        }
+    }
+
+    /// <summary>
+    /// The host, with the rounds started, restarted and left through the menus: "play" clicks Play
+    /// on the score screen and then on the boosts screen; "restart" and "leave" pause with the back
+    /// key and click Restart or Quit.
+    /// </summary>
+    public class TestHost : GameHost
+    {
+        public TestHost(HostOptions options) : base(options)
+        {
+        }
+
+        public new string Run(string line)
+        {
+            switch (line.Trim()) {
+                case "play":
+                    if (MenuManager.activeInstance.IsScoreScreenEnabled()) {
+                        base.Run("click PlayButton");
+                    }
+                    return base.Run("click BoostsPlayButton");
+                case "restart":
+                    base.Run("key Escape");
+                    return base.Run("click RestartButton");
+                case "leave":
+                    base.Run("key Escape");
+                    return base.Run("click QuitButton");
+                default:
+                    return base.Run(line);
+            }
         }
     }
 }

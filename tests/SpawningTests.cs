@@ -224,7 +224,8 @@ namespace Game.Tests
         [Fact]
         public void GreyStartRevealsColoursClearByClear()
         {
-            Round("grey");
+            // A seed whose first clear is not followed by a whole-colour clear.
+            Start("--seed", "2", "--spawn", "grey").Run("play");
             var grey = (ISSStartWithGreyAndAddColours)Current;
             List<Colour> allowed = grey.allowedColours.ToList();
             Assert.Equal(2, allowed.Count);

@@ -1,4 +1,4 @@
-// Stand-in for the Unibill billing library (Unibiller, PurchasableItem, PurchaseEvent): there is no store, so no purchase is ever paid. An item asked for by id is found, with no price; the purchase events fire only when a test calls CompletePurchase, FailPurchase or CancelPurchase itself.
+// Stand-in for the Unibill billing library (Unibiller, PurchasableItem, PurchaseEvent): there is no store, so no purchase is ever paid; Initialise reports the store ready at once. An item asked for by id is found, with no price; the purchase events fire only when a test calls CompletePurchase, FailPurchase or CancelPurchase itself.
 using System;
 
 public class PurchasableItem
@@ -27,11 +27,20 @@ public class PurchaseEvent
     }
 }
 
+public enum UnibillState { SUCCESS, SUCCESS_WITH_ERRORS, CRITICAL_ERROR }
+
 public static class Unibiller
 {
+    public static event Action<UnibillState> onBillerReady;
     public static event Action<PurchaseEvent> onPurchaseCompleteEvent;
     public static event Action<PurchasableItem> onPurchaseCancelled;
     public static event Action<PurchasableItem> onPurchaseFailed;
+
+    // The store starts at once; it holds no purchases and pays for none.
+    public static void Initialise()
+    {
+        if (onBillerReady != null) onBillerReady(UnibillState.SUCCESS);
+    }
 
     public static PurchasableItem GetPurchasableItemById(string id)
     {

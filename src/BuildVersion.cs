@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The build's version stamp asset.
+/// </summary>
+public class BuildVersion : ScriptableObject
+{
+}
