@@ -33,6 +33,20 @@ public static class GameObjectUtils
 	}
 
 	/// <summary>
+	/// The first T on the object or, failing that, on the nearest of its parents that has one.
+	/// </summary>
+	public static T GetComponentInParentHeirarchy<T>(GameObject go) where T : Component
+	{
+		for (Transform t = go.transform; t != null; t = t.parent) {
+			T found = t.GetComponent<T>();
+			if (found != null) {
+				return found;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
 	/// Puts the object and everything under it on the layer.
 	/// </summary>
 	public static void SetLayerRecursively(this GameObject go, int layer)

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -21,6 +22,7 @@ public class Leaderboard : ILeaderboard
 	public LeaderboardProfileRow rowPrefab;
 	public LeaderboardProfilePlayersRow playersRowPrefab;
 	public LeaderboardAnimator animator;
+	public int maxEntries = 10;
 
 	private List<LeaderboardInfo> entries = new List<LeaderboardInfo>();
 	private LeaderboardInfo player;
@@ -32,16 +34,27 @@ public class Leaderboard : ILeaderboard
 	/// What the next update shows: the entries (friends, or the player's earlier scores of the
 	/// week) and the player's own, newest entry, or null for no player row.
 	/// </summary>
-	public void SetEntries(IEnumerable<LeaderboardInfo> entries, LeaderboardInfo player)
+	private void SetEntries(IEnumerable<LeaderboardInfo> entries, LeaderboardInfo player)
 	{
 		this.entries = entries.OrderByDescending(info => info.score).ToList();
 		this.player = player;
 	}
 
+	/// <summary>
+	/// Opens on the player's scores of the week: the earlier ones as entries, the newest as the
+	/// player's row.
+	/// </summary>
 	public void Open()
 	{
+		PlayerProfile profile = UserProfileManager.instance.currentUserProfile;
+		SetEntries(profile.GetCurrentWeekHighscores(true, maxEntries).Select(PlayersEntry), PlayersEntry(profile.mostRecentScore));
 		opened = true;
 		LeaderboardUpdate();
+	}
+
+	private static LeaderboardInfo PlayersEntry(int score)
+	{
+		return new LeaderboardInfo { name = "我", score = score };
 	}
 
 	public void Close()

@@ -26,6 +26,7 @@ public interface PlayerProfile : UserProfile
 	/// The score before the most recent one.
 	/// </summary>
 	int previousHighScore { get; }
+	List<int> GetCurrentWeekHighscores(bool skipMostRecent, int limit);
 	bool AchievedNewHighscore();
 	int rankOnLeaderboard { get; set; }
 

@@ -48,6 +48,7 @@ public class TutorialSystem : ITutorialSystem
     {
         TimeManager.BeforeStartGame += HandleBeforeStartGame;
         TimeManager.OnGameOver += HandleGameOver;
+        TimeManager.OnGameQuit += HandleGameQuit;
         GroupActivationHandler.OnAfterGroupFinalised += HandleGroupCleared;
         TouchInput.OnTouchBegan += HandleTouchBegan;
         HintWatcherHandyHint.OnShowingHint += HandleShowingHint;
@@ -57,6 +58,7 @@ public class TutorialSystem : ITutorialSystem
     {
         TimeManager.BeforeStartGame -= HandleBeforeStartGame;
         TimeManager.OnGameOver -= HandleGameOver;
+        TimeManager.OnGameQuit -= HandleGameQuit;
         GroupActivationHandler.OnAfterGroupFinalised -= HandleGroupCleared;
         TouchInput.OnTouchBegan -= HandleTouchBegan;
         HintWatcherHandyHint.OnShowingHint -= HandleShowingHint;
@@ -205,6 +207,17 @@ public class TutorialSystem : ITutorialSystem
     {
         if (running && currentStep != null) {
             currentStep.EndTutorialButDontBeginNext();
+        }
+    }
+
+    /// <summary>
+    /// A step left with its round is put away and begins again with the next round.
+    /// </summary>
+    private void HandleGameQuit()
+    {
+        if (running && currentStep != null && !beginNextWithNextGame) {
+            currentStep.CleanUpTutorial();
+            beginNextWithNextGame = true;
         }
     }
 

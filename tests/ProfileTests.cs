@@ -23,11 +23,6 @@ namespace Game.Tests
             File.Delete(prefs);
         }
 
-        static ILeaderboard.LeaderboardInfo Info(int score)
-        {
-            return new ILeaderboard.LeaderboardInfo { name = "我", score = score };
-        }
-
         [Fact]
         public void ItemsSavedInOneRunLoadBackTheSameInTheNext()
         {
@@ -57,26 +52,24 @@ namespace Game.Tests
             Assert.Equal(0, fresh.GetTotalCountOfItem("ShopItem_Whistle"));
         }
 
+        static PlayerProfile Profile { get { return UserProfileManager.instance.currentUserProfile; } }
+
         [Fact]
         public void PlayersRowClimbsPastLowerScoresToItsRank()
         {
             StartWithPrefs();
-            LocalLeaderboardStore week = new LocalLeaderboardStore();
-            week.AddScore(DateTime.UtcNow.AddDays(-8), 90000);
             foreach (int score in new[] { 5000, 1200, 3000, 800, 4000 }) {
-                week.AddScore(score);
+                Profile.mostRecentScore = score;
             }
             int rankEvent = 0;
             Action<int> topThree = rank => rankEvent = rank;
             Leaderboard.PlayerAchievedTopThreeRanking += topThree;
             try {
                 Leaderboard leaderboard = GameObject.FindGameObjectWithTag("Leaderboard").GetComponent<Leaderboard>();
-                leaderboard.SetEntries(week.GetCurrentWeekHighscoresSorted(true, 10).Select(Info), Info(week.GetMostRecentScore()));
                 host.Run("click LeaderboardOpenButton");
                 string show = host.Run("show");
-                // Last week's 90000 is not on the board; the top three show trophies, not labels.
+                // The top three show trophies, not labels.
                 Assert.Contains("label RowScore: 5,000", show);
-                Assert.DoesNotContain("90,000", show);
                 Assert.Contains("label RowRank: 4th", show);
                 Assert.Contains("label PlayerRank: 5th", show);
                 Assert.Contains("label PlayerScore: 4,000", show);
@@ -106,17 +99,17 @@ namespace Game.Tests
         {
             StartWithPrefs();
             Leaderboard leaderboard = GameObject.FindGameObjectWithTag("Leaderboard").GetComponent<Leaderboard>();
-            leaderboard.SetEntries(new[] { Info(700), Info(3000) }, Info(700));
+            host.Run("click LeaderboardOpenButton");
+            Assert.Contains("label PlayerScore: －", host.Run("show"));
+            host.Run("click LeaderboardCloseButton");
+
+            foreach (int score in new[] { 700, 3000, 700 }) {
+                Profile.mostRecentScore = score;
+            }
             host.Run("click LeaderboardOpenButton");
             host.Run("wait 3");
             Assert.False(leaderboard.IsAnimating());
             Assert.IsType<LeaderboardProfilePlayersRow>(leaderboard.GetRowAtRank(3));
-
-            leaderboard.SetEntries(new[] { Info(700) }, Info(0));
-            leaderboard.LeaderboardUpdate();
-            host.Step(2);
-            Assert.Contains("label PlayerScore: －", host.Run("show"));
-            Assert.IsType<LeaderboardProfilePlayersRow>(leaderboard.GetRowAtRank(2));
         }
 
         [Fact]

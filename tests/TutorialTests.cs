@@ -80,6 +80,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AStepLeftWithItsRoundBeginsAgainWithTheNext()
+        {
+            StartNewPlayer("--seed", "1").Run("play");
+            host.Run("drag 2 2 1 0");
+            host.Run("leave");
+            Assert.IsType<SSBlended>(SpawnSystemManager.instance.current);
+            host.Run("play");
+            Assert.Equal("TutorialDrag", Tutorial.currentStep.name);
+            Assert.Equal("r y b g o", Row(host.Run("show"), 2));
+        }
+
+        [Fact]
         public void FixedSpawningColoursTheBoardThenRefillsFromThePalette()
         {
             Start("--seed", "1").Run("play");
