@@ -7,7 +7,7 @@ namespace Host
     /// </summary>
     public class HostOptions
     {
-        public const string Usage = "usage: Host [--seed N] [--moves N] [--limited-clears N] [--limited-moves N] [--rare-boosts] [--tutorial-done] [--whistle-tutorial] [--unit-tests] [--example] [--spawn NAME] [--prefs PATH] [--leaderboard]";
+        public const string Usage = "usage: Host [--seed N] [--moves N] [--limited-clears N] [--limited-moves N] [--rare-boosts] [--tutorial-done] [--whistle-tutorial] [--unit-tests] [--example] [--spawn NAME] [--quips NAME] [--prefs PATH]";
 
         public int seed = Environment.TickCount;
         public int moves;
@@ -17,10 +17,10 @@ namespace Host
         public bool tutorialDone;
         public bool whistleTutorial;
         public string spawn = "blended";
+        public string quips;
         public bool unitTests;
         public bool example;
         public string prefs;
-        public bool leaderboard;
 
         public static HostOptions Parse(string[] args)
         {
@@ -35,6 +35,9 @@ namespace Host
                         break;
                     case "--limited-clears":
                         options.limitedClears = int.Parse(Value(args, ++i));
+                        break;
+                    case "--quips":
+                        options.quips = QuipScene.Check(Value(args, ++i));
                         break;
                     case "--spawn":
                         options.spawn = SpawnScene.Check(Value(args, ++i));
@@ -60,12 +63,12 @@ namespace Host
                     case "--prefs":
                         options.prefs = Value(args, ++i);
                         break;
-                    case "--leaderboard":
-                        options.leaderboard = true;
-                        break;
                     default:
                         throw new ArgumentException("unknown option " + args[i]);
                 }
+            }
+            if (options.quips != null && Array.IndexOf(SpawnScene.WithQuips, options.spawn) < 0) {
+                throw new ArgumentException("--quips goes with --spawn " + string.Join(", ", SpawnScene.WithQuips));
             }
             return options;
         }

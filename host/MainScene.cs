@@ -67,6 +67,7 @@ namespace Host
             ToyScene.Build(options);
             UnitTestScene.Build(options);
             MenuScene.Build(options);
+            GlueScene.Build(options);
         }
 
         public static GameObject Inactive(string name)

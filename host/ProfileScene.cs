@@ -6,7 +6,7 @@ namespace Host
     /// The Main scene's objects for the profile and leaderboards, with their inspector values: the
     /// weekly leaderboard (tagged "Leaderboard") with its row prefabs, its climb animation, sounds
     /// and effects, the buttons that open and close it, and the UserInfo object that the native
-    /// sign-in code reports to. The open and close buttons are shown with --leaderboard.
+    /// sign-in code reports to. The score screen shows its open and close buttons.
     /// </summary>
     public static class ProfileScene
     {
@@ -46,7 +46,7 @@ namespace Host
             // The buttons that open and close the leaderboard will sit on the score screen; until the
             // menus are in, they are shown only when asked for.
             GameObject close = Button(Child(board, "LeaderboardCloseButton"), board, "Close");
-            close.SetActive(options.leaderboard);
+            close.SetActive(false);
             close.transform.localPosition = new Vector3(RowWidth / 2 - 40, 420, 0);
             GameObject open = Button(MainScene.Inactive("LeaderboardOpenButton"), board, "Open");
             open.transform.localPosition = new Vector3(-RowWidth / 2 + 40, 500, 0);
@@ -63,7 +63,7 @@ namespace Host
             userInfo.SetActive(true);
             offscreen.SetActive(true);
             board.SetActive(true);
-            open.SetActive(options.leaderboard);
+            open.SetActive(false);
         }
 
         static T Row<T>(string name, string labels) where T : LeaderboardProfileRow

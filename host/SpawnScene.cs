@@ -29,8 +29,16 @@ namespace Host
             return name;
         }
 
+        /// <summary>
+        /// The spawn systems that hold a quip spawner, which `--quips` chooses.
+        /// </summary>
+        public static readonly string[] WithQuips = { "whole-colour", "luck", "intro" };
+
+        static string quips;
+
         public static void Build(HostOptions options)
         {
+            quips = options.quips;
             switch (options.spawn) {
                 case "blended": break;
                 case "random": Push(new SSRandomColouredCubes()); break;
@@ -56,6 +64,7 @@ namespace Host
 
         static void PushOnStart(SSBaseSpawnSystemWithQuips asset)
         {
+            GiveQuipSpawner(asset);
             GameObject go = MainScene.Inactive("SpawnSystem");
             go.AddComponent<PushSpawnSystemOnStart>().weightedSpawner = asset;
             go.SetActive(true);
@@ -69,12 +78,20 @@ namespace Host
             SSSkillWeightedPrototyping skill = ScriptableObject.CreateInstance<SSSkillWeightedPrototyping>();
             Set(skill, "numCubesToPutIntoGroups", Curve(2, 1, 10, 5));
             skill.customSpawningTool = WeightedColourTool();
+            GiveQuipSpawner(skill);
 
             GameObject go = MainScene.Inactive("SpawnSystemWithIntro");
             PushSpawnSystemOnStartWithIntro push = go.AddComponent<PushSpawnSystemOnStartWithIntro>();
             push.introSpawnSystem = ScriptableObject.CreateInstance<SSIntroduceColoursWithGrey>();
             push.upgradedSpawnSystem = skill;
             go.SetActive(true);
+        }
+
+        static void GiveQuipSpawner(SSBaseSpawnSystemWithQuips asset)
+        {
+            if (quips != null) {
+                asset.quipSpawner = QuipScene.Spawner(quips);
+            }
         }
 
         static void GreyStart()

@@ -10,8 +10,8 @@ namespace Host
     /// <summary>
     /// The Main scene's objects for the doodads and toys, with their inspector values: the doodad
     /// selector on the board with a doodad group per colour (the rules the editor tool made,
-    /// built here), the recent-toys strip, the praise for a whole colour, and a toy box per
-    /// colour under "ToyBoxManager".
+    /// built here), the recent-toys strip, the praise for a whole colour, a toy box per colour
+    /// under "ToyBoxManager" and the round's shelf of toys.
     /// </summary>
     public static class ToyScene
     {
@@ -56,6 +56,7 @@ namespace Host
             recent.stepTweenDuration = 0.3f;
             recent.stepTweenEase = GoEaseType.QuadOut;
             strip.SetActive(true);
+            Shelf();
 
             GameObject praise = MainScene.Inactive("ToyCompleteFeedback");
             praise.tag = "CompleteToyFeedback";
@@ -81,6 +82,32 @@ namespace Host
                 ToyBoxFor(boxes, colour, GameManager.activeInstance.cubeContainer.DefaultCube);
             }
             boxes.SetActive(true);
+        }
+
+        /// <summary>
+        /// The round's toys, largest first, on a shelf below the board that comes up in the board's
+        /// place once the round is over and goes back when Play is clicked. Its random turn of each
+        /// toy draws on Random, so it is left out unless asked for, which keeps the seeded boards.
+        /// </summary>
+        static void Shelf()
+        {
+            GameObject shelf = MainScene.Inactive("MadeToys");
+            shelf.transform.localPosition = new Vector3(0, 0, -200);
+            MadeToysCollection made = shelf.AddComponent<MadeToysCollection>();
+            made.madeToyShellPrefab = ToyShell();
+            made.madeToysLayer = ToysLayer;
+            made.defaultToyScale = 0.5f;
+            made.startPositionOfList = new Vector3(-24, 0, 24);
+            made.distanceBetweenToys = new Vector3(12, 0, -12);
+            made.toysPerRow = 5;
+            made.maxToys = 10;
+            made.randomRangeToRotateY = new Vector2(-20, 20);
+            made.inspectionDelta = new Vector3(0, 0, 200);
+            made.labelToUpdateWithBiggestToyValue = ClearFeedback.Child(shelf, "BestToyValue").AddComponent<TextMesh>();
+            made.labelToUpdateWithBiggestToySize = ClearFeedback.Child(shelf, "BestToySize").AddComponent<TextMesh>();
+            made.appearNotify.eventName = NotifyMeOnSpecificEvent.EventName.ON_AFTER_GAME_KILL_CUBES;
+            made.hideNotify.eventName = NotifyMeOnSpecificEvent.EventName.ON_PLAY_BUTTON_CLICKED;
+            shelf.SetActive(true);
         }
 
         static void ToyBoxFor(GameObject boxes, Colour colour, GameObject defaultCube)
@@ -261,7 +288,8 @@ namespace Host
 
         /// <summary>
         /// The lines `show` adds: the doodads on the board's cubes (column, row, name, scale and
-        /// look), the recent toys (colour and size, newest first) and the toys in each box.
+        /// look), the recent toys (colour and size, newest first), the round's toys on the shelf
+        /// (largest first) and the toys in each box.
         /// </summary>
         public static IEnumerable<string> ShowLines()
         {
@@ -283,6 +311,10 @@ namespace Host
             RecentToysCollection recent = Object.FindObjectOfType<RecentToysCollection>();
             if (recent != null && recent.madeToys.Count > 0) {
                 yield return "recent toys: " + string.Join(", ", recent.madeToys.Select(ToyText));
+            }
+            MadeToysCollection made = Object.FindObjectOfType<MadeToysCollection>();
+            if (made != null && made.madeToys.Count > 0) {
+                yield return "made toys: " + string.Join(", ", made.madeToys.Select(ToyText));
             }
             foreach (ToyBox box in Object.FindObjectsOfType<ToyBox>().OrderBy(b => b.toyColour)) {
                 MadeToy[] toys = box.GetComponentsInChildren<MadeToy>();

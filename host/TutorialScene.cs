@@ -24,6 +24,10 @@ namespace Host
             handPrefab.AddComponent<TutorialHand>();
             GameObject sharedHand = MainScene.Inactive("TutorialHand");
             sharedHand.AddComponent<TutorialHand>();
+            // As a step is about to complete and its board clears, the hand double-taps the board.
+            FudgeTutorialHandOnEvent fudge = sharedHand.AddComponent<FudgeTutorialHandOnEvent>();
+            fudge.applyOnEvent = NotifyMeOnEvent.EventName.TUTESTEP_ON_ABOUT_TO_COMPLETE;
+            fudge.objectToHandOver = GameManager.activeInstance.cubeContainer.gameObject;
 
             GameObject tutorial = MainScene.Inactive("TutorialSystem");
             TutorialSystem system = tutorial.AddComponent<TutorialSystem>();

@@ -59,6 +59,8 @@ namespace Game.Tests
             host.Run("drag 0 1 3 0");
             host.Run("drag 4 1 0 2");
             host.Run("drag 2 1 -1 0");
+            // A drag that made a whole-colour group lets its clear end first.
+            host.Run("wait 3");
             var table = Board.table;
             for (int c = 0; c < 5; c++) {
                 for (int r = 0; r < 7; r++) {

@@ -14,7 +14,7 @@ namespace Game.Tests
 
         GameHost StartWithPrefs()
         {
-            return Start("--seed", "1", "--prefs", prefs, "--leaderboard");
+            return Start("--seed", "1", "--prefs", prefs);
         }
 
         public new void Dispose()

@@ -32,6 +32,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheSpawnSystemsQuipSpawnerPutsQuipsOnRefilledCubes()
+        {
+            Start("--seed", "1", "--spawn", "whole-colour", "--quips", "random").Run("play");
+            Assert.DoesNotContain("quips:", host.Run("show"));
+            host.Run("tap 1 6");
+            Assert.Contains("quips:", host.Run("show"));
+        }
+
+        [Fact]
         public void BombLineClearsItsRowAndColumn()
         {
             StartWithQuip(Quip.QuipType.BOMBLINE);

@@ -225,7 +225,7 @@ namespace Game.Tests
         public void GreyStartRevealsColoursClearByClear()
         {
             // A seed whose first clear is not followed by a whole-colour clear.
-            Start("--seed", "2", "--spawn", "grey").Run("play");
+            Start("--seed", "3", "--spawn", "grey").Run("play");
             var grey = (ISSStartWithGreyAndAddColours)Current;
             List<Colour> allowed = grey.allowedColours.ToList();
             Assert.Equal(2, allowed.Count);
