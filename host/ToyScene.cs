@@ -158,42 +158,42 @@ namespace Host
             return new DoodadGroup.DoodadParams { doodadTemplate = template, rules = multi };
         }
 
-        static SizeRule Size(int minimum)
+        public static SizeRule Size(int minimum)
         {
             SizeRule rule = ScriptableObject.CreateInstance<SizeRule>();
             rule.minimumSize = minimum;
             return rule;
         }
 
-        static MaxSizeRule MaxSize(int maximum)
+        public static MaxSizeRule MaxSize(int maximum)
         {
             MaxSizeRule rule = ScriptableObject.CreateInstance<MaxSizeRule>();
             rule.maximumSize = maximum;
             return rule;
         }
 
-        static SideRule Side(Direction side)
+        public static SideRule Side(Direction side)
         {
             SideRule rule = ScriptableObject.CreateInstance<SideRule>();
             rule.side = side;
             return rule;
         }
 
-        static KnobRule Knob(Direction direction)
+        public static KnobRule Knob(Direction direction)
         {
             KnobRule rule = ScriptableObject.CreateInstance<KnobRule>();
             rule.knobDirection = direction;
             return rule;
         }
 
-        static GroupageRule Grouped(Groupage match)
+        public static GroupageRule Grouped(Groupage match)
         {
             GroupageRule rule = ScriptableObject.CreateInstance<GroupageRule>();
             rule.matchExactGroupage = match;
             return rule;
         }
 
-        static OrRule Or(DoodadRule a, DoodadRule b)
+        public static OrRule Or(DoodadRule a, DoodadRule b)
         {
             OrRule rule = ScriptableObject.CreateInstance<OrRule>();
             rule.ruleA = a;
@@ -201,7 +201,7 @@ namespace Host
             return rule;
         }
 
-        static NotRule Not(DoodadRule child)
+        public static NotRule Not(DoodadRule child)
         {
             NotRule rule = ScriptableObject.CreateInstance<NotRule>();
             rule.childRule = child;

@@ -7,6 +7,7 @@ using LORROTECUtil;
 using UnityEngine;
 using VoxelUtilities;
 using Xunit;
+using static Host.ToyScene;
 
 namespace Game.Tests
 {
@@ -196,56 +197,6 @@ namespace Game.Tests
         static string Picked(DoodadRule rule)
         {
             return string.Join(" ", rule.ProcessRule(Board.table[2, 1].Group).OrderBy(c => c.row).ThenBy(c => c.column).Select(c => c.column + "," + c.row));
-        }
-
-        static SideRule Side(Direction side)
-        {
-            SideRule rule = ScriptableObject.CreateInstance<SideRule>();
-            rule.side = side;
-            return rule;
-        }
-
-        static KnobRule Knob(Direction direction)
-        {
-            KnobRule rule = ScriptableObject.CreateInstance<KnobRule>();
-            rule.knobDirection = direction;
-            return rule;
-        }
-
-        static GroupageRule Grouped(Groupage match)
-        {
-            GroupageRule rule = ScriptableObject.CreateInstance<GroupageRule>();
-            rule.matchExactGroupage = match;
-            return rule;
-        }
-
-        static SizeRule Size(int minimum)
-        {
-            SizeRule rule = ScriptableObject.CreateInstance<SizeRule>();
-            rule.minimumSize = minimum;
-            return rule;
-        }
-
-        static MaxSizeRule MaxSize(int maximum)
-        {
-            MaxSizeRule rule = ScriptableObject.CreateInstance<MaxSizeRule>();
-            rule.maximumSize = maximum;
-            return rule;
-        }
-
-        static NotRule Not(DoodadRule child)
-        {
-            NotRule rule = ScriptableObject.CreateInstance<NotRule>();
-            rule.childRule = child;
-            return rule;
-        }
-
-        static OrRule Or(DoodadRule a, DoodadRule b)
-        {
-            OrRule rule = ScriptableObject.CreateInstance<OrRule>();
-            rule.ruleA = a;
-            rule.ruleB = b;
-            return rule;
         }
 
         static MultiRule Multi(params DoodadRule[] rules)
