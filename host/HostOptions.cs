@@ -7,7 +7,7 @@ namespace Host
     /// </summary>
     public class HostOptions
     {
-        public const string Usage = "usage: Host [--seed N] [--moves N] [--limited-clears N] [--limited-moves N] [--rare-boosts] [--tutorial-done] [--whistle-tutorial] [--unit-tests] [--example] [--spawn NAME] [--quips NAME] [--prefs PATH]";
+        public const string Usage = "usage: Host [--seed N] [--moves N] [--limited-clears N] [--limited-moves N] [--rare-boosts] [--tutorial-done] [--unit-tests] [--example] [--spawn NAME] [--quips NAME] [--prefs PATH]";
 
         public int seed = Environment.TickCount;
         public int moves;
@@ -15,7 +15,6 @@ namespace Host
         public int limitedMoves;
         public bool rareBoosts;
         public bool tutorialDone;
-        public bool whistleTutorial;
         public string spawn = "blended";
         public string quips;
         public bool unitTests;
@@ -44,9 +43,6 @@ namespace Host
                         break;
                     case "--tutorial-done":
                         options.tutorialDone = true;
-                        break;
-                    case "--whistle-tutorial":
-                        options.whistleTutorial = true;
                         break;
                     case "--rare-boosts":
                         options.rareBoosts = true;

@@ -9,8 +9,8 @@ namespace Host
     /// the score screen (scores, Play, the high score badge, the leaderboard and the red toy box's
     /// mission), the end-of-round popup, the boosts screen (the items for coins, the boost toggles
     /// and the boosts tutorial's steps), the coin shop, the pause menu, the toy box screen, the
-    /// mission rewards, the time bar on the HUD, and MenuManager over them. With
-    /// --whistle-tutorial, the whistle's in-round tutorial.
+    /// mission rewards, the time bar on the HUD, and MenuManager over them; the whistle's in-round
+    /// tutorial, and the whistle used by a double tap on a cube.
     /// </summary>
     public static class MenuScene
     {
@@ -78,9 +78,13 @@ namespace Host
             if (options.moves == 0) {
                 TimeBar().SetActive(true);
             }
-            if (options.whistleTutorial) {
-                WhistleTutorial(whistle).SetActive(true);
-            }
+            GameObject whistleTutorial = WhistleTutorial(whistle);
+            GameObject useWhistle = MainScene.Inactive("UseWhistle");
+            UseItemOnDoubleTap use = useWhistle.AddComponent<UseItemOnDoubleTap>();
+            use.item = whistle;
+            use.itemTutorial = whistleTutorial.GetComponent<TutorialItemWhistle>();
+            whistleTutorial.SetActive(true);
+            useWhistle.SetActive(true);
             WhistleQuipParts(whistle);
         }
 

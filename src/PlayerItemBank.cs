@@ -10,15 +10,18 @@ public class PlayerItemBank : MonoBehaviour
 
 	private PlayerProfile profile;
 	private UserItemStore items = new UserItemStore();
+	private readonly System.Collections.Generic.Dictionary<string, int> usedInRound = new System.Collections.Generic.Dictionary<string, int>();
 
 	void Awake()
 	{
 		UserProfileManager.DidLoadNewUser += HandleDidLoadNewUser;
+		TimeManager.BeforeStartGame += usedInRound.Clear;
 	}
 
 	void OnDestroy()
 	{
 		UserProfileManager.DidLoadNewUser -= HandleDidLoadNewUser;
+		TimeManager.BeforeStartGame -= usedInRound.Clear;
 	}
 
 	private void HandleDidLoadNewUser(PlayerProfile player)
@@ -51,8 +54,19 @@ public class PlayerItemBank : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Nothing in this game uses an item during a round, so none is ever counted.
+	/// Takes one of the item from the bank and counts it as used in this round; false when there
+	/// is none.
 	/// </summary>
+	public bool UseItemInRound(ShopItem item)
+	{
+		if (GetQuantityOfItem(item) <= 0) {
+			return false;
+		}
+		items.UseItem(item.name, 1);
+		usedInRound[item.name] = GetNumItemUsedInRound(item) + 1;
+		return true;
+	}
+
 	public int GetNumItemUsedInRound(ShopItem item)
 	{
 		return GetNumItemUsedInRound(item.name);
@@ -60,6 +74,8 @@ public class PlayerItemBank : MonoBehaviour
 
 	public int GetNumItemUsedInRound(string itemName)
 	{
-		return 0;
+		int used;
+		usedInRound.TryGetValue(itemName, out used);
+		return used;
 	}
 }

@@ -217,9 +217,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WhistleTutorialGivesAWhistleAndHoldsTheRoundOnTheCubeToUseItOn()
+        public void WhistleTutorialGivesAWhistleAndHoldsTheRoundUntilItIsUsedOnItsCube()
         {
-            Launch("--seed", "1", "--prefs", prefs, "--whistle-tutorial", "--tutorial-done").Run("click Background");
+            Launch("--seed", "1", "--prefs", prefs, "--tutorial-done").Run("click Background");
             Profile.CompletedTutorialItem(4);
             host.Run("click PlayButton");
             host.Run("click BoostsPlayButton");
@@ -231,6 +231,21 @@ namespace Game.Tests
             Assert.Contains("hand: double tap (2,3)", host.Run("show"));
             Assert.False(PauseMenuManager.IsPaused());
             Assert.Equal(left, TimeManager.instance.timeRemaining);
+
+            // A double tap elsewhere is refused; on the cube it uses the whistle: its instant group
+            // goes off, and the round goes on.
+            host.Run("tap 0 0");
+            host.Run("tap 0 0");
+            Assert.Equal(1, InBank("ShopItem_Whistle"));
+            host.Run("tap 2 3");
+            host.Run("tap 2 3");
+            Assert.False(UnityEngine.Object.FindObjectOfType<TutorialItemWhistle>().isTutorialRunning);
+            Assert.Equal(0, InBank("ShopItem_Whistle"));
+            Assert.Equal(1, UserProfileManager.instance.itemBank.GetNumItemUsedInRound("ShopItem_Whistle"));
+            host.Run("wait 3");
+            Assert.Contains(Scoring.activeInstance.cubeClearedData.Values, d => d.wholeColour);
+            Assert.True(TimeManager.instance.timeRemaining < left);
+            Assert.Equal(5, Profile.currentTutorialItemStep);
         }
     }
 }
