@@ -81,9 +81,13 @@ public class TutorialSystem : ITutorialSystem
         return profile == null || !profile.HasCompletedMinimimumTutorial((int)tutorialType, steps.Length - 1);
     }
 
+    /// <summary>
+    /// True from the start for a player who has not done the tutorial, so that the menus lead
+    /// straight into its first round.
+    /// </summary>
     public override bool IsTutorialRunning()
     {
-        return running;
+        return running || ShouldRunTutorial();
     }
 
     /// <summary>
