@@ -65,8 +65,6 @@ public class Cube : MonoBehaviour
 
     public int GroupSize { get { return group == null ? 1 : group.Size; } }
 
-    public CubeGroup VisualGroup { get { return visualGroup; } }
-
     public bool IsScalingUp { get; private set; }
 
     void Awake()
