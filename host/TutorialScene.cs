@@ -67,13 +67,17 @@ namespace Host
             forTutorial.tutorialCubeWrapping = settings.AddComponent<CubeWrapper>();
             DisableDuringTutorial hideHud = settings.AddComponent<DisableDuringTutorial>();
             hideHud.listToDisable = new[] { GameObject.Find("HUD").GetComponent<UIPanel>() };
-            InputFailSafe failSafe = settings.AddComponent<InputFailSafe>();
+            // The HUD is off from the load, before the tutorial's first round starts.
+            hideHud.disableAtLoad = true;
+            // Its own object: it destroys its object once the player has dragged and cleared.
+            GameObject inputFailSafe = MainScene.Inactive("InputFailSafe");
+            InputFailSafe failSafe = inputFailSafe.AddComponent<InputFailSafe>();
             failSafe.tutorialHandPrefab = handPrefab.GetComponent<TutorialHand>();
 
             GameObject.Find("GameMode").AddComponent<TutorialGameInteraction>();
             GameObject.Find("TimeUpCaption").AddComponent<TutorialTimeUpLabel>();
 
-            foreach (GameObject go in new[] { sharedHand, tutorial, resetBoard, settings }) {
+            foreach (GameObject go in new[] { sharedHand, tutorial, resetBoard, settings, inputFailSafe }) {
                 go.SetActive(true);
             }
         }

@@ -829,6 +829,7 @@ public class CubeContainer : MonoBehaviour
     {
         foreach (Cube cube in cubes) {
             cube.transform.localPosition = FindLocalPositionOfCubesFromIndex(cube.column, cube.row);
+            cube.lastRestPosition = cube.transform.localPosition;
             cube.transform.localScale = cube.baseScale;
             // Scale is reset to baseScale either way. Only a running scale-up is stopped.
             if (cube.IsScalingUp) {

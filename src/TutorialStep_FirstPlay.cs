@@ -139,6 +139,7 @@ public class TutorialStep_FirstPlay : TutorialStep {
 		hasStarted = true;
 		timeInGame = 0.0f;
 		groupsBroken = 0;
+		unactivatedQuips.Clear();
 	}
 
 	private bool IsClearHandAlive {

@@ -175,8 +175,8 @@ public class TutorialStep_HandyHint_Start : TutorialStep {
 				// move the clear hand there
 				clearHand.transform.position = largestCubeGroup.cubes[0].transform.position;
 
-				// The tap aims at the cube's rest position rather than where it currently is.
-				clearHand.TapTarget(clearHand.startCube.lastRestPosition);
+				// The tap aims at the cube's rest position (local to the board) rather than where it currently is.
+				clearHand.TapTarget(cubeContainer.transform.TransformPoint(clearHand.startCube.lastRestPosition));
 				
 			}
 		}

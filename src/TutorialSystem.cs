@@ -54,6 +54,16 @@ public class TutorialSystem : ITutorialSystem
         HintWatcherHandyHint.OnShowingHint += HandleShowingHint;
     }
 
+    /// <summary>
+    /// The step the tutorial will begin with wakes now, so that it has started by the time it begins.
+    /// </summary>
+    void Start()
+    {
+        if (ShouldRunTutorial()) {
+            steps[profile == null ? 0 : profile.GetCompletedTutorialSteps(tutorialType)].gameObject.SetActive(true);
+        }
+    }
+
     void OnDestroy()
     {
         TimeManager.BeforeStartGame -= HandleBeforeStartGame;

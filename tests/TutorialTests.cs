@@ -54,6 +54,7 @@ namespace Game.Tests
                 host.Run("wait 67");
                 Assert.False(Tutorial.IsTutorialRunning());
                 Assert.True(GameManager.activeInstance.IsTutorialRunningOrJustFinished());
+                Assert.NotNull(GameObject.Find("HUD"));
             } finally {
                 TutorialSystem.OnTutorialStepBeginning -= onBegin;
             }
@@ -65,6 +66,51 @@ namespace Game.Tests
             Assert.False(Tutorial.IsTutorialRunning());
             Assert.NotEqual("y b g o p", Row(host.Run("show"), 1));
             System.IO.File.Delete(prefs);
+        }
+
+        /// <summary>
+        /// The tutorial's two boards, to the end of its round.
+        /// </summary>
+        void PlayTutorialBoards()
+        {
+            foreach (string line in new[] { "drag 0 1 1 0", "tap 2 1", "wait 3", "drag 0 3 2 0", "wait 9" }) {
+                host.Run(line);
+            }
+        }
+
+        [Fact]
+        public void AStepResumedInALaterRunShowsItsDragLine()
+        {
+            string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tutorial-" + System.Guid.NewGuid().ToString("N") + ".prefs");
+            StartNewPlayer("--seed", "1", "--prefs", prefs).Run("play");
+            PlayTutorialBoards();
+            host.Run("play");
+            host.Close();
+            StartNewPlayer("--seed", "1", "--prefs", prefs).Run("play");
+            host.Run("wait 4");
+            Assert.Contains("line: (0,1) to (1,1)", host.Run("show"));
+            System.IO.File.Delete(prefs);
+        }
+
+        [Fact]
+        public void TheTapHandPointsAtACubeOfAGroup()
+        {
+            StartNewPlayer("--seed", "3").Run("play");
+            for (int i = 0; i < 4; i++) {
+                host.Run("drag 0 1 1 0");
+            }
+            TutorialHand hand = TutorialHand.activeInstance;
+            Assert.True(hand.isShowing);
+            Assert.Same(hand.startCube, Board.GetCubeNearWorldPosition(hand.target));
+        }
+
+        [Fact]
+        public void TheFirstRealRoundKeepsOnlyItsOwnQuips()
+        {
+            StartNewPlayer("--seed", "1", "--spawn", "luck", "--quips", "random").Run("play");
+            PlayTutorialBoards();
+            host.Run("play");
+            Assert.All(((TutorialStep_FirstPlay)Tutorial.currentStep).UnactivatedQuips, q => Assert.True(q.Keys.First() != null));
         }
 
         [Fact]
