@@ -10,6 +10,7 @@ public class BoostSpawnQuips : Boost {
 	public float postBeginPlayWeight;
 	
 	private SSQuips ss;
+	private SSBlended ssBlended;
 	
 	public override void Enable ()
 	{
@@ -17,7 +18,7 @@ public class BoostSpawnQuips : Boost {
 	
 		// Works only when the current spawn system is an SSBlended. Otherwise nothing is added and
 		// _enabled stays false, while BoostsManager still lists the boost.
-		var ssBlended = scoring.cubeContainer.spawnManager.current as SSBlended;
+		ssBlended = scoring.cubeContainer.spawnManager.current as SSBlended;
 		if(ssBlended != null){
 			ss = new SSQuips(type, chanceToSpawnPreBeginPlayPerCube, chanceToSpawnPostBeginPlayPerCube);
 			if(isMandatory){
@@ -33,7 +34,7 @@ public class BoostSpawnQuips : Boost {
 	public override void Disable ()
 	{
 		base.Disable ();
-		var ssBlended = scoring.cubeContainer.spawnManager.current as SSBlended;
+		// The SSBlended it was added to, even when another system is on top by now.
 		if(ssBlended != null){
 			// Must remove from the list it was added to, so isMandatory must not change while
 			// enabled.

@@ -68,6 +68,7 @@ public class Doodad : MonoBehaviour
         // Removed first, so a selector that also subscribes the doodad does not double it.
         target.GroupChangedEvent -= HandleCubeChangedGroup;
         target.GroupChangedEvent += HandleCubeChangedGroup;
+        StartCoroutine(HandOverGroup());
 
         if (timeToScale > 0) {
             StartCoroutine(ScaleIn(scale));
@@ -111,6 +112,16 @@ public class Doodad : MonoBehaviour
         if (cube != null) {
             cube.GroupChangedEvent -= HandleCubeChangedGroup;
         }
+    }
+
+    /// <summary>
+    /// The cube may already be in its group. A frame later, once the doodad's components have
+    /// started and subscribed, they hear that group as if they had seen it form.
+    /// </summary>
+    IEnumerator HandOverGroup()
+    {
+        yield return null;
+        HandleCubeChangedGroup(cube.Group);
     }
 
     /// <summary>

@@ -67,6 +67,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BombsTurnedOnAfterLessColoursAreGoneTheNextRound()
+        {
+            Start("--seed", "3").Run("click PlayButton");
+            host.Run("click BoostLessColours");
+            host.Run("click BoostBombs");
+            host.Run("play");
+            TimeManager.instance.ForceEndTime();
+            host.Run("wait 8");
+            host.Run("play");
+            Assert.DoesNotContain("quips:", host.Run("show"));
+        }
+
+        [Fact]
         public void AtMostTwoBoostsAndNoConflictingPair()
         {
             Start("--seed", "3").Run("click PlayButton");

@@ -75,6 +75,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HeadPlacedOnAGroupMadeWholeInOneMoveSmiles()
+        {
+            // A red pair and a lone red: the drag brings the third to the pair's foot.
+            StartWith(Layout('r', 0, 0, 0, 1, 1, 4));
+            host.Run("drag 1 4 0 -4");
+            host.Run("wait 0.1");
+            Assert.Contains("Head x1 HeadSmile", host.Run("show"));
+        }
+
+        [Fact]
         public void ClearedGroupBecomesAToyKeptInItsBoxForTheNextRun()
         {
             StartWith(Layout('r', 0, 0, 0, 1, 0, 2, 4, 6));
