@@ -7,7 +7,7 @@ namespace Host
     /// </summary>
     public class HostOptions
     {
-        public const string Usage = "usage: Host [--seed N] [--moves N] [--limited-clears N] [--limited-moves N] [--rare-boosts] [--tutorial-done] [--unit-tests] [--example] [--spawn NAME] [--quips NAME] [--prefs PATH]";
+        public const string Usage = "usage: Host [--seed N] [--moves N] [--limited-clears N] [--limited-moves N] [--rare-boosts] [--tutorial-done] [--unit-tests] [--example] [--test-panel] [--spawn NAME] [--quips NAME] [--prefs PATH]";
 
         public int seed = Environment.TickCount;
         public int moves;
@@ -19,6 +19,7 @@ namespace Host
         public string quips;
         public bool unitTests;
         public bool example;
+        public bool testPanel;
         public string prefs;
 
         public static HostOptions Parse(string[] args)
@@ -55,6 +56,9 @@ namespace Host
                         break;
                     case "--example":
                         options.example = true;
+                        break;
+                    case "--test-panel":
+                        options.testPanel = true;
                         break;
                     case "--prefs":
                         options.prefs = Value(args, ++i);

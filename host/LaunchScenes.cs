@@ -20,7 +20,7 @@ namespace Host
             GameObject canvasObject = MainScene.Inactive("DebugCanvas");
             DebugCanvas canvas = canvasObject.AddComponent<DebugCanvas>();
             canvas.isTencentButton = true;
-            canvas.isPanelTestButton = false;
+            canvas.isPanelTestButton = options.testPanel;
 
             // The background: a touch on it once loading is done starts the game.
             canvas.backgroud = Button(canvasObject, "Background", canvasObject, "TouchToStart");

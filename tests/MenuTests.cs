@@ -64,6 +64,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TestPanelPaysInTheChosenModeUnpaidSharesAScreenshotAndExits()
+        {
+            string shot = Path.Combine(Application.persistentDataPath, "screencapture.png");
+            File.Delete(shot);
+            Plugin_Miririo.calls.Clear();
+            Launch("--seed", "1", "--prefs", prefs, "--test-panel").Run("click SDKPayButton");
+            host.Run("click pid01");
+            host.Run("click ButtonADEvent0");
+            host.Run("click ScreenShare");
+            host.Run("wait 2");
+            host.Run("click Exit");
+            Assert.Equal(new[] { "Buy Coin500, False: unpaid", "ShowAd 0: not shown", "RewardAd 0: no reward",
+                "SharePNG " + shot + ", True: not shared", "Exit False" }, Plugin_Miririo.calls);
+            Assert.True(host.quit);
+        }
+
+        [Fact]
         public void PlayGoesThroughTheBoostsScreenAndTheRoundEndsOnTheScoreScreenWithTheWeeksBest()
         {
             Start("--seed", "1", "--prefs", prefs);

@@ -79,7 +79,13 @@ namespace UnityEngine
         }
 
         public static void CaptureScreenshot(string filename) { CaptureScreenshot(filename, 0); }
-        public static void CaptureScreenshot(string filename, int superSize) { Say("Application.CaptureScreenshot: " + filename); }
+        // No renderer: a blank PNG of the screen's size, where Unity puts it (on a phone, under persistentDataPath).
+        public static void CaptureScreenshot(string filename, int superSize)
+        {
+            Say("Application.CaptureScreenshot: " + filename);
+            bool phone = platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
+            File.WriteAllBytes(phone ? Path.Combine(persistentDataPath, filename) : filename, new Texture2D(Screen.width, Screen.height).EncodeToPNG());
+        }
 
         static void Say(string line) { if (Debug.printToConsole) Console.Out.WriteLine(line); }
 
