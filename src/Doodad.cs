@@ -121,7 +121,9 @@ public class Doodad : MonoBehaviour
     IEnumerator HandOverGroup()
     {
         yield return null;
-        HandleCubeChangedGroup(cube.Group);
+        if (cube != null) {
+            HandleCubeChangedGroup(cube.Group);
+        }
     }
 
     /// <summary>
