@@ -5,7 +5,8 @@ namespace Host
     /// <summary>
     /// The Main scene's round HUD: the moves bar, the time-up caption, the tip, the panels shown
     /// during play and near the end, the game UI that slides and scales between rounds, the music,
-    /// the bonus time per clear, and the optional limited-clears and limited-moves modes.
+    /// the bonus time per clear, and the optional limited-clears and limited-moves modes, which take
+    /// the bonus time's place.
     /// </summary>
     public static class RoundScene
     {
@@ -69,8 +70,10 @@ namespace Host
             anchor.camera = Camera.main;
 
             GameObject rules = MainScene.Inactive("RoundRules");
-            BonusTimePerClear bonusTime = rules.AddComponent<BonusTimePerClear>();
-            bonusTime.timeAddedPerClear = AnimationCurve.Linear(2, 0.5f, 10, 4.5f);
+            if (options.limitedClears == 0 && options.limitedMoves == 0) {
+                BonusTimePerClear bonusTime = rules.AddComponent<BonusTimePerClear>();
+                bonusTime.timeAddedPerClear = AnimationCurve.Linear(2, 0.5f, 10, 4.5f);
+            }
             if (options.limitedClears > 0) {
                 rules.AddComponent<LimitedClears>().limit = options.limitedClears;
             }

@@ -37,7 +37,7 @@ public class LimitedClears : MonoBehaviour {
 		} else {
 			Debug.Log("TimeManager.instance.timeRemaining= " + TimeManager.instance.timeRemaining + " timeOfLastMove=" + timeOfLastMove);
 			// Example: baseline 60, now 52, adds 8 and remaining returns to 60.
-			TimeManager.instance.AddTime(Mathf.Abs (TimeManager.instance.timeRemaining - timeOfLastMove));
+			TimeManager.instance.AddTime(timeOfLastMove - TimeManager.instance.timeRemaining);
 			// Re-baselined after the refund, so the next clear measures only newly spent time.
 			timeOfLastMove = TimeManager.instance.timeRemaining;
 		}

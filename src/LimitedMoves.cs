@@ -37,7 +37,7 @@ public class LimitedMoves  : MonoBehaviour {
 		} else {
 			Debug.Log("TimeManager.instance.timeRemaining= " + TimeManager.instance.timeRemaining + " timeOfLastMove=" + timeOfLastMove);
 			// Example: baseline 1060, now 1057, adds 3 back.
-			TimeManager.instance.AddTime(Mathf.Abs (TimeManager.instance.timeRemaining - timeOfLastMove));
+			TimeManager.instance.AddTime(timeOfLastMove - TimeManager.instance.timeRemaining);
 			timeOfLastMove = TimeManager.instance.timeRemaining;
 		}
 	}

@@ -16,12 +16,14 @@ public class PlayerItemBank : MonoBehaviour
 	{
 		UserProfileManager.DidLoadNewUser += HandleDidLoadNewUser;
 		TimeManager.BeforeStartGame += usedInRound.Clear;
+		TimeManager.OnRestartGame += usedInRound.Clear;
 	}
 
 	void OnDestroy()
 	{
 		UserProfileManager.DidLoadNewUser -= HandleDidLoadNewUser;
 		TimeManager.BeforeStartGame -= usedInRound.Clear;
+		TimeManager.OnRestartGame -= usedInRound.Clear;
 	}
 
 	private void HandleDidLoadNewUser(PlayerProfile player)

@@ -65,6 +65,7 @@ public class TimeManager : MonoBehaviour
     private readonly List<TimeRemainingCall> timeRemainingCalls = new List<TimeRemainingCall>();
     private int pauseStack;
     private Coroutine ending;
+    private bool startWhenEnded;
 
     void Awake()
     {
@@ -123,10 +124,12 @@ public class TimeManager : MonoBehaviour
 
     /// <summary>
     /// Starts a round: the board is built and coloured between BeforeStartGame and OnStartGame.
-    /// A round already under way, or still ending, is left alone.
+    /// A round already under way is left alone; one asked for while the last is still ending
+    /// starts once that one has ended.
     /// </summary>
     public void StartGame()
     {
+        startWhenEnded = isGameEnding;
         if (isPlaying || isGameEnding) {
             return;
         }
@@ -231,6 +234,9 @@ public class TimeManager : MonoBehaviour
         ResetClock();
         isGameEnding = false;
         ending = null;
+        if (startWhenEnded) {
+            StartGame();
+        }
     }
 
     public void AddTime(float seconds)
@@ -261,7 +267,8 @@ public class TimeManager : MonoBehaviour
 
     /// <summary>
     /// Moves the clock's speed from one value to another over real seconds, after a delay. Calls
-    /// may overlap: a new one does not cancel one still waiting.
+    /// may overlap: a new one does not cancel one still waiting. While the game is paused it leaves
+    /// the speed alone, and it ends on its end value once the game is resumed.
     /// </summary>
     public void TweenTimeScale(float from, float to, float duration, float delay = 0)
     {
@@ -273,8 +280,10 @@ public class TimeManager : MonoBehaviour
         yield return StartCoroutine(QuipHelper.WaitASecond(delay));
         float start = Time.realtimeSinceStartup;
         float t;
-        while ((t = (Time.realtimeSinceStartup - start) / duration) < 1) {
-            Time.timeScale = Mathf.Lerp(from, to, t);
+        while ((t = (Time.realtimeSinceStartup - start) / duration) < 1 || PauseMenuManager.IsPaused()) {
+            if (!PauseMenuManager.IsPaused()) {
+                Time.timeScale = Mathf.Lerp(from, to, t);
+            }
             yield return null;
         }
         Time.timeScale = to;

@@ -185,5 +185,64 @@ namespace Game.Tests
             host.Run("wait 6");
             Assert.Equal(2, calls);
         }
+
+        [Fact]
+        public void PlayDuringTheEndOfRoundClearsStartsTheRoundAfterGameOver()
+        {
+            Start("--seed", "2");
+            RecordRoundEvents();
+            host.Run("play");
+            Paint("bgouu", "gopry", "uybgo", "urybg", "opryb", "ybgop", "uuupo");
+            Round.ForceEndTime();
+            host.Run("play");
+            Assert.True(Round.isGameEnding);
+            host.Run("wait 8");
+            Assert.Equal(new[] {
+                "before start", "start", "time runs out", "pre game over " + (81 + 16 + 16 + 20 + 30),
+                "game over", "cubes killed 0", "before start", "start"
+            }, events);
+            Assert.True(Round.isPlaying);
+            Assert.Equal(35, Board.table.Count);
+        }
+
+        [Fact]
+        public void PauseRightAfterAClearStopsTheClockAndResumesAtFullSpeed()
+        {
+            Start("--seed", "2").Run("play");
+            Paint("bgouu", "gopry", "uybgo", "urybg", "opryb", "ybgop", "uuupo");
+            host.Run("tap 0 0");
+            host.Run("key Escape");
+            float paused = Round.timeRemaining;
+            host.Run("wait 5");
+            Assert.Equal(paused, Round.timeRemaining);
+            host.Run("click ResumeButton");
+            Assert.Equal(1, Time.timeScale);
+        }
+
+        [Fact]
+        public void ARestartedRoundCountsItsWhistlesAfresh()
+        {
+            Launch("--seed", "1", "--tutorial-done").Run("click Background");
+            UserProfileManager.instance.currentUserProfile.CompletedTutorialItem(4);
+            host.Run("play");
+            host.Run("tap 2 3");
+            host.Run("tap 2 3");
+            host.Run("wait 3");
+            Assert.Equal(1, UserProfileManager.instance.itemBank.GetNumItemUsedInRound("ShopItem_Whistle"));
+            host.Run("restart");
+            Assert.Equal(0, UserProfileManager.instance.itemBank.GetNumItemUsedInRound("ShopItem_Whistle"));
+        }
+
+        [Fact]
+        public void LimitedClearsTakeTheClockBackToItsBaselineNotAbove()
+        {
+            Start("--seed", "2", "--limited-clears", "3").Run("play");
+            Paint("bgouu", "gopry", "uybgo", "urybg", "opryb", "ybgop", "uuupo");
+            Board.table[2, 3].AttachQuip(Quip.QuipType.MORE_TIME);
+            host.Step(2);
+            host.Run("tap 2 3");
+            host.Run("tap 4 6");
+            Assert.InRange(Round.timeRemaining, 59.5f, 60f);
+        }
     }
 }

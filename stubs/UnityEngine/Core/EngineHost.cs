@@ -15,10 +15,10 @@ namespace UnityEngine
         public static string loadedLevelName { get; private set; } = "";
         public static bool quitRequested { get; set; }
 
-        /// Destroys every object (assets too, with OnDisable/OnDestroy), clears coroutines, invokes and pending work, and resets Time and Input. Registered scenes stay.
+        /// Destroys every object (assets too, with OnDisable/OnDestroy), the newest root first, so the managers a scene builds first go last; clears coroutines, invokes and pending work, and resets Time and Input. Registered scenes stay.
         public static void Reset()
         {
-            foreach (GameObject go in EngineCore.gameObjects.ToArray())
+            foreach (GameObject go in System.Linq.Enumerable.Reverse(EngineCore.gameObjects.ToArray()))
                 if (!go.destroyed && go.transformComponent.parentTransform == null) EngineCore.DestroyNow(go);
             foreach (ScriptableObject so in EngineCore.scriptables.ToArray()) EngineCore.DestroyNow(so);
             EngineCore.gameObjects.Clear();
