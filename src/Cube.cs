@@ -330,7 +330,10 @@ public class Cube : MonoBehaviour
     private void RemoveAllQuips()
     {
         foreach (Quip quip in quips.ToArray()) {
-            RemoveQuip(quip);
+            // A quip going off finishes first; it leaves the cube by itself at its end.
+            if (!quip.IsActivating) {
+                RemoveQuip(quip);
+            }
         }
     }
 

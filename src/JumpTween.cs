@@ -31,12 +31,12 @@ public class JumpTween : MonoBehaviour
 
     IEnumerator Jump(Vector3 from, Vector3 to, Vector3 jump, float delay, float duration)
     {
-        if (delay > 0) {
-            yield return new WaitForSeconds(delay);
-        }
-        for (float t = 0; t < duration; t += Time.deltaTime) {
-            float p = t / duration;
-            transform.localPosition = Vector3.Lerp(from, to, p) + jump * (4 * p * (1 - p));
+        // Timed from the call, so the jump lands by delay + duration, not some frames later.
+        float start = Time.time + delay;
+        for (float p = 0; p < 1; p = (Time.time - start) / duration) {
+            if (p > 0) {
+                transform.localPosition = Vector3.Lerp(from, to, p) + jump * (4 * p * (1 - p));
+            }
             yield return null;
         }
         transform.localPosition = to;

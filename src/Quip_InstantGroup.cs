@@ -21,6 +21,11 @@ public class Quip_InstantGroup : Quip
 		get { return QuipType.INSTANT_GROUP; }
 	}
 
+	protected override void ActivationInterrupted()
+	{
+		GameInteraction.blockAutoClear = false;
+	}
+
 	protected override IEnumerator DoActivation(CubeInteraction interaction, float speedModifier)
 	{
 		//groups the cubes of the same color instantly
@@ -47,12 +52,15 @@ public class Quip_InstantGroup : Quip
 		// AUDIO
 		PlaySound(activationSound);
 		
+		// The jumps move the cubes but not the table, so no whole group may clear until they rest.
+		GameInteraction.blockAutoClear = true;
 		//build exchanges
 		BuildCubeTweens(cubeAttachedTo, speedModifier);
 
 		// No jump starts later than maxDelay or lasts longer than jumpTime, so this wait outlasts
 		// all of them before the cubes are settled and the change is announced.
 		yield return new WaitForSeconds((jumpTime + maxDelay) * speedModifier);
+		GameInteraction.blockAutoClear = false;
 		cc.BringCubesToRest(cc.table);
 		cc.CubesDidChange();
 	}

@@ -106,6 +106,52 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWholeGroupMadeWhileTheInstantGroupJumpsClearsOnceTheCubesRest()
+        {
+            StartWithQuip(Quip.QuipType.INSTANT_GROUP);
+            host.Run("tap 2 3");
+            host.Step(14);
+            // A refill makes a whole pair while the cubes are still in the air.
+            Board.table[0, 6].SetColour(Colour.UNICORN);
+            Board.table[1, 6].SetColour(Colour.UNICORN);
+            Board.CubesDidChange();
+            host.Run("wait 3");
+            Assert.Equal(Board.table.Count, Board.table.Distinct().Count());
+            Assert.Contains(Clears, c => c.wholeColour && c.size == 2);
+        }
+
+        [Fact]
+        public void TheInstantGroupsJumpsHaveLandedWhenItSettlesTheBoard()
+        {
+            Start("--seed", "3").Run("play");
+            Paint(Diagonal);
+            // Every jump starts as late as the quip allows, on a slowed clock.
+            Quip_InstantGroup prefab = (Quip_InstantGroup)Board.quipSettings.PrefabFor(Quip.QuipType.INSTANT_GROUP);
+            prefab.minDelay = prefab.maxDelay;
+            Time.timeScale = 0.7f;
+            Cube cube = Board.table[2, 3];
+            cube.AttachQuip(Quip.QuipType.INSTANT_GROUP);
+            host.Run("tap 2 3");
+            for (int frame = 0; frame < 60 && cube.HasQuips; frame++) {
+                host.Step(1);
+            }
+            Assert.False(cube.HasQuips);
+            Assert.Empty(Object.FindObjectsOfType(typeof(JumpTween)));
+        }
+
+        [Fact]
+        public void AQuipGoingOffOnACubeThatClearsRunsToItsEnd()
+        {
+            Cube cube = StartWithQuip(Quip.QuipType.MAP_SORTER);
+            host.Run("tap 2 3");
+            // The sorter's cube clears while the board still rolls.
+            GameInteraction clearer = Object.FindObjectOfType<GameInteraction>();
+            clearer.StartCoroutine(clearer.ClearWholeGroupEnumerator(cube));
+            host.Run("wait 4");
+            Assert.All(Board.table, c => Assert.Equal(Board.FindLocalPositionOfCubesFromIndex(c.column, c.row), c.transform.localPosition));
+        }
+
+        [Fact]
         public void MapSorterRollsTheBoardAndLetsAutoClearBack()
         {
             StartWithQuip(Quip.QuipType.MAP_SORTER);
