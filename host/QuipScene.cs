@@ -10,7 +10,7 @@ namespace Host
     /// </summary>
     public static class QuipScene
     {
-        public static readonly string[] SpawnerNames = { "random", "single", "skill", "boosts", "frenzy" };
+        public static readonly string[] SpawnerNames = { "random", "single", "skill", "frenzy" };
 
         public static string Check(string name)
         {
@@ -88,10 +88,6 @@ namespace Host
                     QSSSkillWeightedQuips skill = ScriptableObject.CreateInstance<QSSSkillWeightedQuips>();
                     skill.quipSpawnAlertPrefab = alert;
                     return skill;
-                case "boosts":
-                    QSSDistributedSpawningForBoosts boosts = ScriptableObject.CreateInstance<QSSDistributedSpawningForBoosts>();
-                    boosts.quipSpawnAlertPrefab = alert;
-                    return boosts;
                 default:
                     QSSFrenzySelector frenzy = ScriptableObject.CreateInstance<QSSFrenzySelector>();
                     frenzy.normalQuipSpawner = Spawner("random");

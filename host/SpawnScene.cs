@@ -91,6 +91,7 @@ namespace Host
         {
             if (quips != null) {
                 asset.quipSpawner = QuipScene.Spawner(quips);
+                asset.onlySpawnQuipOnWholeClear = quips == "single";
             }
         }
 
@@ -155,7 +156,7 @@ namespace Host
         {
             SSSkillWeightedBonusForWholeColour asset = ScriptableObject.CreateInstance<SSSkillWeightedBonusForWholeColour>();
             Set(asset, "numCubesToPutIntoGroups", Curve(2, 1, 10, 5));
-            Set(asset, "numCubesToPutIntoGroupsWholeColour", Curve(2, 2, 10, 8));
+            Set(asset, "numCubesToPutIntoGroupsWholeColour", Curve(1, 1, 10, 8));
             asset.dontRespawnClearedColour = true;
             asset.chainSettings = Chaining(Curve(2, 0, 10, 0.5f), 0, 2, 1);
             asset.customSpawningTool = WeightedColourTool();
