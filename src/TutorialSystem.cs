@@ -54,13 +54,18 @@ public class TutorialSystem : ITutorialSystem
         HintWatcherHandyHint.OnShowingHint += HandleShowingHint;
     }
 
+    // The step a player's tutorial begins with: the first not yet completed.
+    int FirstStepIndex {
+        get { return profile == null ? 0 : profile.GetCompletedTutorialSteps(tutorialType); }
+    }
+
     /// <summary>
     /// The step the tutorial will begin with wakes now, so that it has started by the time it begins.
     /// </summary>
     void Start()
     {
         if (ShouldRunTutorial()) {
-            steps[profile == null ? 0 : profile.GetCompletedTutorialSteps(tutorialType)].gameObject.SetActive(true);
+            steps[FirstStepIndex].gameObject.SetActive(true);
         }
     }
 
@@ -121,7 +126,7 @@ public class TutorialSystem : ITutorialSystem
             if (BeginningTutorials != null) {
                 BeginningTutorials();
             }
-            BeginStep(profile == null ? 0 : profile.GetCompletedTutorialSteps(tutorialType));
+            BeginStep(FirstStepIndex);
         } else if (!toldComplete) {
             // A player who has done the tutorial: what waits for its end is told at once.
             TellComplete();
