@@ -35,20 +35,17 @@ public class GameInteraction : MonoBehaviour
     }
 
     /// <summary>
-    /// Fires the quips of the group's cubes, each once. True when the group had quips to take the tap.
+    /// Fires the quips of one of the group's cubes, unless a quip of the group is going off: two at
+    /// once would move or clear the same cubes. True when it fired them.
     /// </summary>
     public static bool CheckQuips(CubeGroup group, CubeInteraction interaction)
     {
-        bool handled = false;
-        foreach (Cube cube in group.cubes.ToList()) {
-            if (cube.CanActivateQuip) {
-                if (!cube.QuipsAreActive) {
-                    cube.ActivateQuip(interaction);
-                }
-                handled = true;
-            }
+        Cube cube = group.cubes.FirstOrDefault(c => c.CanActivateQuip);
+        if (cube == null || group.cubes.Any(c => c.QuipsAreActive)) {
+            return false;
         }
-        return handled;
+        cube.ActivateQuip(interaction);
+        return true;
     }
 
     void HandleClickCube(CubeInteraction interaction)

@@ -792,6 +792,8 @@ public class TouchInput : MonoBehaviour {
             
             // A touch that starts off every cube creates no interaction.
             if (cube == null) return null;
+            // Nor does one while a quip goes off: quips move and clear the cubes it would hold.
+            if (AreAnyQuipsActive(null)) return null;
 
             interaction = new CubeInteraction();
             interactions.Add(interaction);

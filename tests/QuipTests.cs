@@ -152,6 +152,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NoTouchBeginsWhileAQuipGoesOff()
+        {
+            StartWithQuip(Quip.QuipType.INSTANT_GROUP);
+            host.Run("tap 2 3");
+            // A drag across the jumping cubes' row would leave two cubes in one cell.
+            host.Run("drag 0 3 2 0");
+            host.Run("wait 3");
+            Assert.Equal(Board.table.Count, Board.table.Distinct().Count());
+            Assert.All(Board.table, c => Assert.Same(c, Board.table[c.column, c.row]));
+        }
+
+        [Fact]
+        public void ATapOnAGroupFiresOneOfItsQuipsAtATime()
+        {
+            Start("--seed", "3").Run("play");
+            Paint("bgopr", "gopry", "opryb", "prybg", "rrrgo", "ybgop", "rgbpo");
+            Board.table[0, 2].AttachQuip(Quip.QuipType.INSTANT_GROUP);
+            Board.table[1, 2].AttachQuip(Quip.QuipType.MAP_SORTER);
+            host.Step(2);
+            host.Run("tap 2 2");
+            Assert.Single(Board.table, c => c.QuipsAreActive);
+            Assert.Equal(2, Board.table.Count(c => c.HasQuips));
+            host.Run("wait 4");
+            Assert.Equal(Board.table.Count, Board.table.Distinct().Count());
+        }
+
+        [Fact]
         public void MapSorterRollsTheBoardAndLetsAutoClearBack()
         {
             StartWithQuip(Quip.QuipType.MAP_SORTER);
