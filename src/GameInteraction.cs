@@ -20,12 +20,25 @@ public class GameInteraction : MonoBehaviour
     {
         TouchInput.OnClickCubeEvent += HandleClickCube;
         CubeContainer.OnCubesRegrouped += HandleCubesRegrouped;
+        TimeManager.OnRestartGame += StopClears;
+        TimeManager.OnGameQuit += StopClears;
     }
 
     void OnDisable()
     {
         TouchInput.OnClickCubeEvent -= HandleClickCube;
         CubeContainer.OnCubesRegrouped -= HandleCubesRegrouped;
+        TimeManager.OnRestartGame -= StopClears;
+        TimeManager.OnGameQuit -= StopClears;
+    }
+
+    /// <summary>
+    /// A restart or quit drops the clears under way, so that none lands on the next board.
+    /// </summary>
+    void StopClears()
+    {
+        StopAllCoroutines();
+        clearsInProgress = 0;
     }
 
     void OnDestroy()

@@ -55,8 +55,9 @@ public class HideCubesOnClearCubes : MonoBehaviour {
 		// WaitForSeconds uses scaled time, so slow motion keeps the cubes hidden longer.
 		yield return new WaitForSeconds(hideCubesFor);
 
+		// A restart or quit may have destroyed the cubes meanwhile.
 		foreach (var c in cubes) {
-			c.ShowCube();
+			if (c != null) c.ShowCube();
 		}
 	}
 

@@ -43,6 +43,21 @@ public class PauseMenuManager : MonoBehaviour
 		return paused;
 	}
 
+	/// <summary>
+	/// The clock's speed as the game sets it: while paused, the speed that resuming puts back.
+	/// </summary>
+	public static float timeScale
+	{
+		get { return paused ? timeScaleBeforePause : Time.timeScale; }
+		set {
+			if (paused) {
+				timeScaleBeforePause = value;
+			} else {
+				Time.timeScale = value;
+			}
+		}
+	}
+
 	public static void EnablePause()
 	{
 		pauseDisabled = false;

@@ -41,6 +41,27 @@ public abstract class Quip : MonoBehaviour
     {
     }
 
+    void OnEnable()
+    {
+        TimeManager.OnRestartGame += Drop;
+        TimeManager.OnGameQuit += Drop;
+    }
+
+    void OnDisable()
+    {
+        TimeManager.OnRestartGame -= Drop;
+        TimeManager.OnGameQuit -= Drop;
+    }
+
+    /// <summary>
+    /// A restart or quit takes the board away: the quip stops at once and goes.
+    /// </summary>
+    void Drop()
+    {
+        StopAllCoroutines();
+        Destroy(gameObject);
+    }
+
     protected virtual void OnDestroy()
     {
         if (isActivating) {

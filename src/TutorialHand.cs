@@ -25,13 +25,23 @@ public class TutorialHand : MonoBehaviour
         if (activeInstance == null) {
             activeInstance = this;
         }
+        TutorialStep.OnComplete += HandleStepComplete;
     }
 
     void OnDestroy()
     {
+        TutorialStep.OnComplete -= HandleStepComplete;
         if (activeInstance == this) {
             activeInstance = null;
         }
+    }
+
+    /// <summary>
+    /// A step that completes takes its hand away, also the double tap shown as it ends.
+    /// </summary>
+    void HandleStepComplete(TutorialStep step)
+    {
+        Die(0.01f);
     }
 
     public void TapTarget(Vector3 worldPos)

@@ -51,18 +51,20 @@ public class WholeGroupPauseOnClear : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Restart, cube kill and disable all end the slowdown, so the pause and input block are not
+	/// Restart, quit, cube kill and disable all end the slowdown, so the pause and input block are not
 	/// carried over.
 	/// </summary>
 	void OnEnable() {
 		GroupActivationHandler.OnGroupFinalised += HandleOnGroupFinalised;
 		TimeManager.OnRestartGame += EndSlowDown;
+		TimeManager.OnGameQuit += EndSlowDown;
 		TimeManager.OnAfterGameKillCubes += EndSlowDown;
 	}
 	
 	void OnDisable() {
 		GroupActivationHandler.OnGroupFinalised -= HandleOnGroupFinalised;
 		TimeManager.OnRestartGame -= EndSlowDown;
+		TimeManager.OnGameQuit -= EndSlowDown;
 		TimeManager.OnAfterGameKillCubes -= EndSlowDown;
 		EndSlowDown();
 	}

@@ -96,16 +96,25 @@ namespace Game.Tests
             order.Add(name);
         }
 
-        [Fact]
-        public void GroupHoldingAWholeColourClearsByItselfAndPausesTheGame()
+        /// <summary>
+        /// Recolours the other unicorns, so that the three at the bottom left hold the whole
+        /// colour and start to clear by themselves.
+        /// </summary>
+        void LeaveOneUnicornGroup()
         {
-            StartWithUnicornGroups();
             Board.table[3, 6].SetColour(Colour.ORANGE);
             Board.table[4, 6].SetColour(Colour.GREEN);
             Board.table[0, 3].SetColour(Colour.BLUE);
             Board.table[0, 4].SetColour(Colour.GREEN);
             Board.CubesDidChange();
             host.Step(2);
+        }
+
+        [Fact]
+        public void GroupHoldingAWholeColourClearsByItselfAndPausesTheGame()
+        {
+            StartWithUnicornGroups();
+            LeaveOneUnicornGroup();
             Assert.True(TouchInput.activeInstance.InputBlocked());
             Assert.True(Time.timeScale < 1);
             Assert.Equal(81, Scoring.activeInstance.score);
@@ -115,6 +124,61 @@ namespace Game.Tests
             Assert.True(TouchInput.activeInstance.InputNotBlocked());
             Assert.Equal(1f, Time.timeScale, 3);
             Assert.DoesNotContain(Board.table, c => c.colour == Colour.UNICORN);
+        }
+
+        [Fact]
+        public void APauseDuringAWholeColourClearResumesAtFullSpeed()
+        {
+            StartWithUnicornGroups();
+            LeaveOneUnicornGroup();
+            // The clear's slow-down ends while the game is paused.
+            host.Run("key Escape");
+            host.Run("wait 3");
+            host.Run("key Escape");
+            Assert.Equal(1f, Time.timeScale, 3);
+        }
+
+        [Fact]
+        public void RestartOrQuitMidClearStartsTheNextRoundClean()
+        {
+            StartWithUnicornGroups();
+            List<string> exceptions = RecordExceptions();
+            // Restarted, then left, while a whole colour pops; then left while a plain clear's
+            // refilled cubes are hidden.
+            LeaveOneUnicornGroup();
+            host.Run("restart");
+            host.Run("wait 3");
+            Assert.InRange(TimeManager.instance.timeRemaining, 56.5f, 57.5f);
+            Assert.DoesNotContain("made toys", host.Run("show"));
+            Paint("bgouu", "gopry", "uybgo", "urybg", "opryb", "ybgop", "uuupo");
+            LeaveOneUnicornGroup();
+            host.Run("leave");
+            host.Run("play");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(TouchInput.activeInstance.InputNotBlocked());
+            Paint("bgouu", "gopry", "uybgo", "urybg", "opryb", "ybgop", "uuupo");
+            host.Run("tap 0 0");
+            host.Run("leave");
+            host.Run("play");
+            host.Run("wait 1");
+            Assert.Empty(exceptions);
+            Assert.Equal(0, Scoring.activeInstance.score);
+        }
+
+        [Fact]
+        public void AWholeColourClearSlowsTheClockOnTopOfAClearsSlowDown()
+        {
+            StartWithUnicornGroups();
+            // The three unicorns clear and slow the clock for half a second; meanwhile the pair on
+            // the left is recoloured and the pair at the top right, then whole, clears by itself.
+            host.Run("tap 0 0");
+            Board.table[0, 3].SetColour(Colour.BLUE);
+            Board.table[0, 4].SetColour(Colour.GREEN);
+            Board.CubesDidChange();
+            host.Step(2);
+            Assert.True(Time.timeScale < 0.1f);
+            host.Run("wait 3");
+            Assert.Equal(1f, Time.timeScale, 3);
         }
 
         [Fact]

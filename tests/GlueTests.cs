@@ -130,8 +130,10 @@ namespace Game.Tests
             Assert.DoesNotContain("hand:", host.Run("show"));
             host.Run("drag 0 1 1 0");
             host.Run("tap 2 1");
-            host.Run("wait 3");
             Assert.Contains("hand: double tap (0,0)", host.Run("show"));
+            // It goes with the step.
+            host.Run("wait 3");
+            Assert.DoesNotContain("hand:", host.Run("show"));
         }
     }
 }

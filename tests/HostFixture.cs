@@ -50,8 +50,27 @@ namespace Game.Tests
             return host;
         }
 
+        readonly System.Collections.Generic.List<string> exceptions = new System.Collections.Generic.List<string>();
+
+        /// <summary>
+        /// The exceptions logged from now until the test ends.
+        /// </summary>
+        protected System.Collections.Generic.List<string> RecordExceptions()
+        {
+            UnityEngine.Application.logMessageReceived += RecordException;
+            return exceptions;
+        }
+
+        void RecordException(string condition, string trace, UnityEngine.LogType type)
+        {
+            if (type == UnityEngine.LogType.Exception) {
+                exceptions.Add(condition);
+            }
+        }
+
         public virtual void Dispose()
         {
+            UnityEngine.Application.logMessageReceived -= RecordException;
             if (host != null) {
                 host.Close();
             }

@@ -239,6 +239,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARestartDropsAQuipGoingOff()
+        {
+            StartWithQuip(Quip.QuipType.PAINTER_SQUARE);
+            List<string> exceptions = RecordExceptions();
+            host.Run("tap 2 3");
+            // Restarted once the square has left its cube to paint.
+            host.Run("wait 0.4");
+            host.Run("restart");
+            Colour[,] board = Colours();
+            host.Run("wait 3");
+            Assert.Equal(board, Colours());
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
         public void QuipGiverLeavesAnotherQuip()
         {
             Cube cube = StartWithQuip(Quip.QuipType.QUIP_GIVER);

@@ -171,20 +171,10 @@ namespace Game.Tests
             rows[6 - 3] = "." + rows[6 - 3].Substring(1);
             rows[6 - 6] = "uu" + rows[6 - 6].Substring(2, 2) + "u";
             StartWith(rows);
-            List<string> exceptions = new List<string>();
-            Application.LogCallback log = (condition, trace, type) => {
-                if (type == LogType.Exception) {
-                    exceptions.Add(condition);
-                }
-            };
-            Application.logMessageReceived += log;
-            try {
-                host.Run("drag 0 3 2 0");
-                host.Run("tap 0 6");
-                host.Run("wait 1");
-            } finally {
-                Application.logMessageReceived -= log;
-            }
+            List<string> exceptions = RecordExceptions();
+            host.Run("drag 0 3 2 0");
+            host.Run("tap 0 6");
+            host.Run("wait 1");
             Assert.Empty(exceptions);
             string show = host.Run("show");
             Assert.Contains("recent toys: UNICORN 2", show);
@@ -197,7 +187,7 @@ namespace Game.Tests
             StartWith(Layout('r', 0, 0, 0, 1, 0, 2, 4, 5, 4, 6));
             RecentToysCollection recent = UnityEngine.Object.FindObjectOfType<RecentToysCollection>();
             host.Run("tap 0 0");
-            host.Run("wait 1");
+            host.Run("wait 3");
             int toys = recent.madeToys.Count;
             host.Run("wait 65");
             Assert.Contains(Scoring.activeInstance.cubeClearedData.Values, d => d.clearCause == CubesCleared.ClearingCause.END_GAME);
