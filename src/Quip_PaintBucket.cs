@@ -93,16 +93,17 @@ public class Quip_PaintBucket : Quip {
 		targetCube = target;
 		directionOfActivation = delta;
 
-		TouchInput.activeInstance.CancelAllCubeInteractions();
 		StartCoroutine(WaitOneFrameThenProcessActivation());
 	}
 
 	/// <summary>
-	/// Activation runs three frames after the drag was cancelled, always with no interaction and
-	/// speed 1.
+	/// The drag is cancelled at the end of the frame it locked in, once TouchInput is done with it
+	/// (cancelled inside its handler, the touch went on moving and holding cubes). Activation runs
+	/// two frames later, always with no interaction and speed 1.
 	/// </summary>
 	private IEnumerator WaitOneFrameThenProcessActivation() {
 		yield return new WaitForEndOfFrame();
+		TouchInput.activeInstance.CancelAllCubeInteractions();
 		yield return new WaitForEndOfFrame();
 		yield return new WaitForEndOfFrame();
 		yield return StartCoroutine(ProcessActivation(null, 1f));

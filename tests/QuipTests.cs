@@ -229,6 +229,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADragThatFiresAPaintBucketLeavesNoCubeHeld()
+        {
+            StartWithQuip(Quip.QuipType.PAINTER_BUCKET, 2, 2);
+            // The drag locks its direction, and fires the bucket, in its last frame.
+            TouchInput.activeInstance.setMoveDirectionThreshold = 9f;
+            var exceptions = new List<string>();
+            Application.LogCallback log = (condition, trace, type) => { if (type == LogType.Exception) exceptions.Add(condition); };
+            Application.logMessageReceived += log;
+            try {
+                host.Run("drag 2 2 0 1");
+                host.Run("wait 4");
+                Assert.Empty(Board.movingCubes);
+                // A cube left held threw as the board went at the round's end.
+                TimeManager.instance.ForceEndTime();
+                host.Run("wait 5");
+            } finally {
+                Application.logMessageReceived -= log;
+            }
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
         public void PainterSquarePaintsItsNeighbours()
         {
             Cube cube = StartWithQuip(Quip.QuipType.PAINTER_SQUARE);
