@@ -14,10 +14,11 @@ public class CubeWrapper : MonoBehaviour
         bounds.Expand(cc.cellSpacing);
 
         foreach (Cube cube in cubes) {
-            Vector3 pos = ConstrainPositionToBoard(cube.transform.localPosition, bounds);
-            cube.transform.localPosition = pos;
-
-            ColRow cell = cc.FindTableIndexOfCubePosWrapped(pos);
+            // The cell is found before the position wraps: in floats, a cube just under half a cell
+            // past an edge can wrap to exactly half a cell past the other, which rounds into its
+            // neighbour's cell.
+            ColRow cell = cc.FindTableIndexOfCubePosWrapped(cube.transform.localPosition);
+            cube.transform.localPosition = ConstrainPositionToBoard(cube.transform.localPosition, bounds);
             cube.column = cell.col;
             cube.row = cell.row;
         }

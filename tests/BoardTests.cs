@@ -73,6 +73,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADragTakenUpHalfwayLeavesEachCubeInItsOwnCell()
+        {
+            Start("--seed", "3").Run("play");
+            // Pressed while input is blocked, the touch begins where the pointer is once the block
+            // lifts, and lets go half a cell over: the bottom cube wraps to the top.
+            TouchInput input = TouchInput.activeInstance;
+            input.BlockInput();
+            UnityEngine.Vector3 from = ScreenPoint(4, 2), to = ScreenPoint(4, 1);
+            for (int i = 0; i <= 10; i++) {
+                if (i == 5) input.UnblockInput();
+                UnityEngine.EngineHost.SetMouse(UnityEngine.Vector3.Lerp(from, to, i / 10f), true);
+                host.Step(1);
+            }
+            UnityEngine.EngineHost.SetMouse(to, false);
+            host.Step(6);
+            Assert.Equal(35, Board.table.Distinct().Count());
+        }
+
+        static UnityEngine.Vector3 ScreenPoint(int col, int row)
+        {
+            return UnityEngine.Camera.main.WorldToScreenPoint(Board.transform.TransformPoint(Board.FindLocalPositionOfCubesFromIndex(col, row)));
+        }
+
+        [Fact]
         public void DragThatStartsOffTheBoardMovesNothing()
         {
             Start("--seed", "3").Run("play");
