@@ -94,9 +94,8 @@ public class SSSkillWeightedPrototyping : SSBaseSpawnSystemWithQuips
 		
 		List<Cube> queue = cubesToReplace.Except (groupedCubes).ToList ();
 
-        // Leftover cubes are coloured here only when at least two more cubes were cleared than
-        // regrouped. With 10 cleared and 9 regrouped the test is 9 < 9, so it does not run.
-        if (numCubesToLump < numCubesToReplace - 1){
+        // Every cube that grouping left takes a colour here, away from its neighbours' colours.
+        if (numCubesToLump < numCubesToReplace){
 			Colour colour = Colour.INVALID;
 			if (dontRespawnClearedColour || (dontRespawnClearedWholeColour && wasWholeColour) || !lastCubesClearedEvent.allowThisColourToRespawn)
 			{

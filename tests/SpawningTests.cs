@@ -203,6 +203,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void IntrosSkillSystemColoursTheCubesItDoesNotRegroup()
+        {
+            Round("intro");
+            Paint(OneGreyBoard);
+            Tap(1, 0);
+            // A whole pair of unicorns: the curve regroups one of the two, the other takes a new colour.
+            Paint("bgouu", "gopry", "opryb", "prybg", "rybgo", "ybgop", "rgbpo");
+            Tap(3, 6);
+            Assert.DoesNotContain(Board.table, c => c.colour == Colour.UNICORN);
+        }
+
+        [Fact]
         public void WholeColourGroupsTheCurvesShareOfARefill()
         {
             Round("whole-colour");
