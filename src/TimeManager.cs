@@ -267,9 +267,8 @@ public class TimeManager : MonoBehaviour
 
     /// <summary>
     /// Moves the clock's speed from one value to another over real seconds, after a delay. Calls
-    /// may overlap: a new one does not cancel one still waiting. While the game is paused it leaves
-    /// the speed alone, and it ends on its end value once the game is resumed. A TimeScale slow-down
-    /// in force stays on top of the speed it sets.
+    /// may overlap: a new one does not cancel one still waiting. While the game is paused it sets the
+    /// speed that resuming puts back. A TimeScale slow-down in force stays on top of the speed it sets.
     /// </summary>
     public void TweenTimeScale(float from, float to, float duration, float delay = 0)
     {
@@ -281,12 +280,10 @@ public class TimeManager : MonoBehaviour
         yield return StartCoroutine(QuipHelper.WaitASecond(delay));
         float start = Time.realtimeSinceStartup;
         float t;
-        while ((t = (Time.realtimeSinceStartup - start) / duration) < 1 || PauseMenuManager.IsPaused()) {
-            if (!PauseMenuManager.IsPaused()) {
-                Time.timeScale = Mathf.Lerp(from, to, t) * TimeScale.factor;
-            }
+        while ((t = (Time.realtimeSinceStartup - start) / duration) < 1) {
+            PauseMenuManager.timeScale = Mathf.Lerp(from, to, t) * TimeScale.factor;
             yield return null;
         }
-        Time.timeScale = to * TimeScale.factor;
+        PauseMenuManager.timeScale = to * TimeScale.factor;
     }
 }

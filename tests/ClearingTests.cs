@@ -127,6 +127,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PauseRightAfterAClearStopsTheClockAndResumesAtFullSpeed()
+        {
+            StartWithUnicornGroups();
+            host.Run("tap 0 0");
+            host.Run("key Escape");
+            float paused = TimeManager.instance.timeRemaining;
+            host.Run("wait 5");
+            Assert.Equal(paused, TimeManager.instance.timeRemaining);
+            host.Run("click ResumeButton");
+            Assert.Equal(1, Time.timeScale);
+        }
+
+        [Fact]
         public void APauseDuringAWholeColourClearResumesAtFullSpeed()
         {
             StartWithUnicornGroups();

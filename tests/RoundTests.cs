@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LORROTECUtil;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -203,20 +202,6 @@ namespace Game.Tests
             }, events);
             Assert.True(Round.isPlaying);
             Assert.Equal(35, Board.table.Count);
-        }
-
-        [Fact]
-        public void PauseRightAfterAClearStopsTheClockAndResumesAtFullSpeed()
-        {
-            Start("--seed", "2").Run("play");
-            Paint("bgouu", "gopry", "uybgo", "urybg", "opryb", "ybgop", "uuupo");
-            host.Run("tap 0 0");
-            host.Run("key Escape");
-            float paused = Round.timeRemaining;
-            host.Run("wait 5");
-            Assert.Equal(paused, Round.timeRemaining);
-            host.Run("click ResumeButton");
-            Assert.Equal(1, Time.timeScale);
         }
 
         [Fact]
