@@ -73,6 +73,11 @@ public class QSSRandomSingleQuip : IQSS
 		// make sure that they don't already have a quip on them.
 		validCubes = validCubes.Where(c=>!c.HasQuips);
 
+		if (!validCubes.Any())
+		{
+			return;
+		}
+
 		// The type is drawn only after the chance roll and the max check have both passed.
 		SpawnQuipOnCube(ListUtils.RandomItem(ListUtils.ToList(validCubes)), selector.Select());
 	}

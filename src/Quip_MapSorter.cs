@@ -211,8 +211,8 @@ public class Quip_MapSorter : Quip {
 		for(int i=0; i<cc.numberOfRows; ++i) {
 			rows[i] = cc.GetCubesInRow(i);
 			// Even lines get -1 and odd lines +1, so neighbouring rows move in opposite
-			// directions.
-			deltas[i].x = (i%2*2)-1;
+			// directions; with RollRowsAndColsSameDir every line gets +1.
+			deltas[i].x = sortType == SortType.RollRowsAndColsSameDir ? 1 : (i%2*2)-1;
 			deltas[i].y = 0f;
 		}
 		
@@ -230,7 +230,7 @@ public class Quip_MapSorter : Quip {
 			cols[i] = cc.GetCubesInColumn(i);
 			deltas[i].x = 0f;
 			// Same alternation as in FlipRows, applied to columns along z.
-			deltas[i].y = (i%2*2)-1;
+			deltas[i].y = sortType == SortType.RollRowsAndColsSameDir ? 1 : (i%2*2)-1;
 		}
 		
 		yield return StartCoroutine(SpinCube(speedMod, cols, deltas, targets.vert));

@@ -86,8 +86,9 @@ public class SSSkillWeightedDumbColourGiver : ISS
 			Colour old = lastColour;
 			// Zeroing the last colour's count keeps it from being chosen as most popular.
 			colourMap [(int)lastColour] = 0;
-			// If every other count is zero, this casts -1 to Colour.
-			mainColour = (Colour)GetIndexOfHighestValueIn (colourMap);
+			// If every other count is zero, no colour is most popular and any but the last is given.
+			int mostPopular = GetIndexOfHighestValueIn (colourMap);
+			mainColour = mostPopular < 0 ? cubeContainer.palette.RandomColorNot (lastColour) : (Colour)mostPopular;
 			colourMap [(int)lastColour] = (int)old;
 			break;
 		

@@ -26,6 +26,7 @@ public class SSSkillWeightedPrototyping : SSBaseSpawnSystemWithQuips
 
 	public override void Disable ()
 	{
+		CubeContainer.GroupSizeIncreased -=  HandleCubeContainerGroupSizeIncreased;
 		base.Disable ();	
 	}
 

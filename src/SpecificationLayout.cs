@@ -105,7 +105,8 @@ public class SpecificationLayout : ScriptableObject
 
 
     /// <summary>
-    /// Cached so IsComplete can reject groups of the wrong size before building a layout.
+    /// Cached so IsComplete can reject groups of the wrong size before building a layout. It is not
+    /// serialized, so a loaded asset counts its layout on the first IsComplete.
     /// </summary>
     private int numCubesInLayout;
 
@@ -119,6 +120,7 @@ public class SpecificationLayout : ScriptableObject
     /// matter, but a rotated or mirrored shape fails.
     /// </summary>
     public bool IsComplete(CubesCleared cleared) {
+        if (numCubesInLayout == 0) numCubesInLayout = layout.CalculateNumCubes();
         if (cleared.group.Size == numCubesInLayout) {
             Layout layoutFromGroup = BuildLayoutFromGroup(cleared.group);
 

@@ -4,8 +4,8 @@ using pumpkin.events;
 
 
 /// <summary>
-/// Consecutive clears within timeBeforeReset seconds grow a boost, which is paid as bonus points
-/// once it passes effectiveAfter.
+/// Consecutive clears within timeBeforeReset seconds grow a boost up to max, which is paid as bonus
+/// points once it passes effectiveAfter.
 /// </summary>
 public class SpeedBonus : MonoBehaviour {
 
@@ -65,7 +65,7 @@ public class SpeedBonus : MonoBehaviour {
 	}
 	
 	private void Increase() {
-		_boost += increment;
+		_boost = Mathf.Min(_boost + increment, max);
 		_timeOfLastIncrease = Time.time;
 		// Strictly greater. With increment 10 and threshold 50, the fifth chained clear shows +50
 		// but pays nothing, and the sixth pays 60.

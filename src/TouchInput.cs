@@ -332,7 +332,7 @@ public class TouchInput : MonoBehaviour {
             mouseDownLastFrame = false;
         }
         // The right button ends a left-button drag as an ordinary release.
-        if (Input.GetMouseButtonDown(1))
+        if (Input.GetMouseButtonDown(1) && mouseDownLastFrame)
         {
             ProcessTouchFinished(Input.mousePosition, -1);
             mouseDownLastFrame = false;
@@ -399,8 +399,9 @@ public class TouchInput : MonoBehaviour {
 
     private IEnumerator ProcessTouchFinishedFlickingCoroutine(Vector3 pos, int fingerId)
     {
-        // perform flicking momentum for flick controls
-        if (flickMomentumEnabled)
+        // perform flicking momentum for flick controls; a touch that began off every cube has no
+        // interaction and nothing to flick
+        if (flickMomentumEnabled && touchInteraction[fingerId] != null)
         {
             // create a new timer
             float tStart = Time.time;

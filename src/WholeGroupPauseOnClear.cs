@@ -22,29 +22,31 @@ public class WholeGroupPauseOnClear : MonoBehaviour {
 	public GoEaseType secondPopTweenType = GoEaseType.BackEaseOut;
 	
 	/// <summary>
-	/// These flags make StartSlowDown and EndSlowDown idempotent, keeping pause-stack, time-scale
-	/// and input-block calls paired.
+	/// These flags make StartSlowDown and EndSlowDown idempotent, keeping time-scale calls paired
+	/// (hasSlowedDown) and pause-stack and input-block calls paired (hasBlockedInput).
 	/// </summary>
 	private bool hasSlowedDown = false;
 	private bool hasBlockedInput = false;
 	
 	private void StartSlowDown() {
-		if(!hasSlowedDown) {
+		if(!hasBlockedInput) {
 			TimeManager.instance.AddToPauseStack();
 			TouchInput.activeInstance.BlockInput();
+			hasBlockedInput = true;
+		}
+		if(!hasSlowedDown) {
 			TimeScale.ScaleTime(timeSlowDown);
 			hasSlowedDown = true;
-			hasBlockedInput = true;
 		}
 	}
 	
 	private void EndSlowDown() {
 		if(hasSlowedDown) {
-			TimeManager.instance.RemoveFromPauseStack();
 			TimeScale.UnscaleTime(timeSlowDown);
 			hasSlowedDown = false;
 		}
 		if(hasBlockedInput) {
+			TimeManager.instance.RemoveFromPauseStack();
 			TouchInput.activeInstance.UnblockInput();
 			hasBlockedInput = false;
 		}

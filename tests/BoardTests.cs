@@ -109,6 +109,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WithFlickMomentumARightClickOrAPressOffTheCubesLetsGoCleanly()
+        {
+            Start("--seed", "3").Run("play");
+            List<string> exceptions = RecordExceptions();
+            TouchInput.activeInstance.flickMomentumEnabled = true;
+            TouchInput.activeInstance.momentumFalloff = UnityEngine.AnimationCurve.Linear(0, 0.5f, 1, 0.5f);
+            // A right click before any press, then a press off the board that slides and lets go.
+            UnityEngine.EngineHost.RightClick();
+            host.Step(2);
+            UnityEngine.EngineHost.SetMouse(ScreenPoint(7, 2), true);
+            host.Step(1);
+            UnityEngine.EngineHost.SetMouse(ScreenPoint(8, 2), true);
+            host.Step(1);
+            UnityEngine.EngineHost.SetMouse(ScreenPoint(8, 2), false);
+            host.Step(10);
+            Assert.Empty(exceptions);
+            host.Run("drag 1 2 1 0");
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
         public void SameColourNeighboursAreMarkedAfterAMove()
         {
             Start("--seed", "3").Run("play");

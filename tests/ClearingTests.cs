@@ -152,6 +152,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WithTheAlternatePopAWholeColourClearDuringTheRegrowPausesToo()
+        {
+            StartWithUnicornGroups();
+            Object.FindObjectOfType<WholeGroupPauseOnClear>().useAlternatePopStyle = true;
+            LeaveOneUnicornGroup();
+            // The pop is over and input free, but time stays slowed a little longer; then two
+            // unicorns hold the whole colour again.
+            host.Step(32);
+            Assert.True(TouchInput.activeInstance.InputNotBlocked());
+            Board.table[3, 6].SetColour(Colour.UNICORN);
+            Board.table[4, 6].SetColour(Colour.UNICORN);
+            Board.CubesDidChange();
+            host.Run("wait 0.5");
+            float paused = TimeManager.instance.timeRemaining;
+            host.Run("wait 0.3");
+            Assert.True(TouchInput.activeInstance.InputBlocked());
+            Assert.Equal(paused, TimeManager.instance.timeRemaining);
+            host.Run("wait 3");
+            Assert.True(TouchInput.activeInstance.InputNotBlocked());
+            Assert.Equal(1f, Time.timeScale, 3);
+        }
+
+        [Fact]
         public void RestartOrQuitMidClearStartsTheNextRoundClean()
         {
             StartWithUnicornGroups();
@@ -220,6 +243,20 @@ namespace Game.Tests
             Assert.Equal(1f, Time.timeScale, 3);
             Assert.DoesNotContain("_", host.Run("show"));
             Assert.True(TouchInput.activeInstance.InputNotBlocked());
+        }
+
+        [Fact]
+        public void TheSpeedBonusGrowsNoFurtherThanItsMax()
+        {
+            StartWithUnicornGroups();
+            Object.FindObjectOfType<SpeedBonus>().max = 20;
+            // Three clears in a row: the boost goes 10, 20 and stays at 20, paid past 10.
+            host.Run("tap 0 0");
+            host.Run("wait 1");
+            host.Run("tap 4 6");
+            host.Run("wait 3");
+            Assert.Equal(81 + 16 + 20 + 16 + 20, Scoring.activeInstance.score);
+            Assert.Contains("label SpeedBonusValue: +20", host.Run("show"));
         }
 
         [Fact]

@@ -41,6 +41,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheSingleQuipSpawnerSkipsARefillWithNoSoloCube()
+        {
+            Start("--seed", "3", "--spawn", "whole-colour", "--quips", "single").Run("play");
+            List<string> exceptions = RecordExceptions();
+            SSBaseSpawnSystemWithQuips system = (SSBaseSpawnSystemWithQuips)GameManager.activeInstance.spawnSystemManager.current;
+            ((QSSRandomSingleQuip)system.quipSpawner).onlySpawnOnSolos = true;
+            // A whole pair of unicorns clears, and the curve regroups both refilled cubes.
+            Paint(new[] { "uuopr" }.Concat(Diagonal.Skip(1)).ToArray());
+            host.Run("wait 3");
+            Assert.Empty(exceptions);
+            Assert.DoesNotContain("quips:", host.Run("show"));
+        }
+
+        [Fact]
         public void BombLineClearsItsRowAndColumn()
         {
             StartWithQuip(Quip.QuipType.BOMBLINE);
@@ -193,6 +207,22 @@ namespace Game.Tests
                     Assert.Equal((c, r), (Board.table[c, r].column, Board.table[c, r].row));
                 }
             }
+        }
+
+        [Fact]
+        public void MapSorterSetToOneDirectionRollsEveryRowTheSameWay()
+        {
+            Start("--seed", "3").Run("play");
+            // Stripes: no cube trades places with the one above it, and no colour is whole.
+            Paint("bgbgb", "bgbgb", "bgbgb", "bgbgb", "bgbgb", "bgbgb", "bgbgb");
+            ((Quip_MapSorter)Board.quipSettings.PrefabFor(Quip.QuipType.MAP_SORTER)).sortType = Quip_MapSorter.SortType.RollRowsAndColsSameDir;
+            Board.table[2, 3].AttachQuip(Quip.QuipType.MAP_SORTER);
+            host.Step(2);
+            host.Run("tap 2 3");
+            // Mid-roll, each row of the middle column has moved as far and the same way.
+            float[] moved = Enumerable.Range(0, 7).Select(r => Board.table[2, r].transform.localPosition.x - Board.FindLocalPositionOfCubesFromIndex(2, r).x).ToArray();
+            Assert.True(Mathf.Abs(moved[0]) > 1);
+            Assert.All(moved, m => Assert.Equal(moved[0], m, 3));
         }
 
         [Fact]

@@ -160,6 +160,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DumbGiverInMostPopularModeGivesAPaletteColourWhenOnlyTheClearedOneIsLeft()
+        {
+            Round("dumb");
+            ((SSSkillWeightedDumbColourGiver)Current).colourToGive = SSSkillWeightedDumbColourGiver.ColourToGive.MOST_POPULAR_COLOUR;
+            // Greys, a pair of unicorns and a lone one.
+            Paint("....u", ".....", ".....", ".....", ".....", ".....", "uu...");
+            Assert.All(Tap(0, 0).colours, c => Assert.Contains(c, PaletteColours));
+        }
+
+        [Fact]
         public void SkillRandomJoinsAPlayerBehindToTheCommonestNeighbour()
         {
             Round("skill-random");
@@ -212,6 +222,19 @@ namespace Game.Tests
             Paint("bgouu", "gopry", "opryb", "prybg", "rybgo", "ybgop", "rgbpo");
             Tap(3, 6);
             Assert.DoesNotContain(Board.table, c => c.colour == Colour.UNICORN);
+        }
+
+        [Fact]
+        public void IntrosSkillSystemGivesNoCrystalOnceAnotherSystemIsOnTop()
+        {
+            Round("intro");
+            Paint(OneGreyBoard);
+            Tap(1, 0);
+            ((SSSkillWeightedPrototyping)Current).enableCrystalOnWholeColour = true;
+            GameManager.activeInstance.spawnSystemManager.Push(new SSRandomColouredCubes());
+            // A new pair of unicorns then holds the whole colour.
+            Paint("bgopr", "gopry", "opryb", "prybg", "rybgo", "ybguu", "rgbpo");
+            Assert.DoesNotContain("CRYSTAL_BOMB", host.Run("show"));
         }
 
         [Fact]

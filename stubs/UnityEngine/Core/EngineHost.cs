@@ -136,6 +136,9 @@ namespace UnityEngine
         /// Mouse state kept until changed; GetMouseButtonDown/Up are true for the one frame after a change.
         public static void SetMouse(Vector3 screenPosition, bool held) { Input.SetMouse(screenPosition, held); }
 
+        /// The right mouse button goes down (GetMouseButtonDown(1)) during the next frame.
+        public static void RightClick() { Input.RightClick(); }
+
         /// Touches seen by Input during the next frame only.
         public static void SetTouches(params Touch[] touches) { Input.SetTouches(touches); }
 

@@ -65,7 +65,7 @@ namespace UnityEngine
     {
         static Touch[] currentTouches = new Touch[0];
         static Vector3 mousePos;
-        static bool mouseHeld, mouseDown, mouseUp;
+        static bool mouseHeld, mouseDown, mouseUp, rightDown;
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
 
@@ -79,7 +79,7 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return currentTouches[index]; }
 
         public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 ? mouseDown : button == 1 && rightDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 
         public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
@@ -127,13 +127,15 @@ namespace UnityEngine
             }
         }
 
+        internal static void RightClick() { rightDown = true; }
+
         internal static void SetTouches(Touch[] t) { currentTouches = t == null ? new Touch[0] : (Touch[])t.Clone(); }
 
         internal static void PressKey(KeyCode key) { keysDown.Add(key); }
 
         internal static void EndFrame()
         {
-            mouseDown = mouseUp = false;
+            mouseDown = mouseUp = rightDown = false;
             currentTouches = new Touch[0];
             keysUp.Clear();
             keysUp.UnionWith(keysDown);
@@ -144,7 +146,7 @@ namespace UnityEngine
         {
             currentTouches = new Touch[0];
             mousePos = Vector3.zero;
-            mouseHeld = mouseDown = mouseUp = false;
+            mouseHeld = mouseDown = mouseUp = rightDown = false;
             keysDown.Clear();
             keysUp.Clear();
             multiTouchEnabled = true;
