@@ -24,6 +24,10 @@ public class QSSFrenzySelector : IQSS
 	public override void Disable ()
 	{
 		FrenzyController.OnFrenzyLevelChanged -= HandleOnFrenzyLevelChanged;
+		if (activeQuipSpawner != null)
+		{
+			activeQuipSpawner.Disable();
+		}
 		activeQuipSpawner = null;
 	}
 	

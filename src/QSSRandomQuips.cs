@@ -74,6 +74,12 @@ public class QSSRandomQuips : IQSS
 			if (UnityEngine.Random.value < chanceToSpawnPerCube)
 			{
 				SpawnQuipOnCube(cube, selector.Select());
+				// Checked again after each quip, so a type that reaches its max spawns no more.
+				selector = GetWeightedSelector();
+				if (!selector.Any())
+				{
+					return;
+				}
 			}
 		}
 	}

@@ -85,7 +85,7 @@ public class SpawnToolRandomBoost : CustomSpawningTool
 		var b = lowPoint.Evaluate (index);
 
 		t *= 2;
-		if (t > 1) t--;
+		if (t >= 1) t--;
 		float u = 1 - t;
 
 		return a * t + b * u;
@@ -94,7 +94,7 @@ public class SpawnToolRandomBoost : CustomSpawningTool
 	bool ValidateCurve (AnimationCurve curve)
 	{
 		if (AnimationCurveUtils.StartTime (curve) > 1
-		    && AnimationCurveUtils.EndTime (curve) < 6)
+		    || AnimationCurveUtils.EndTime (curve) < 6)
 		{
 			Debug.LogError ("Animation Curve in RandomSpawnSettings requires have values between 1 and 6");
 			return false;
