@@ -40,6 +40,15 @@ public class HideCubesOnTutorialEvent : MonoBehaviour
 		}
 	}
 
+	void OnDestroy ()
+	{
+		TimeManager.BeforeStartGame -= HandleTimeManagerBeforeStartGame;
+		GroupActivationHandler.OnAfterGroupFinalised -= HandleScoringOnCubesCleared;
+		TutorialStep.OnBegin -= HandleTutorialStepOnBegin;
+		TutorialStep.OnComplete -= HandleTutorialStepOnCompleted;
+		TutorialSystem.OnAllTutorialsComplete -= HandleTutorialsComplete;
+	}
+
 	/// <summary>
 	/// Each handler unsubscribes itself, so the cubes are hidden only on the first time its event
 	/// fires.

@@ -163,6 +163,8 @@ public class SessionMetrics : MonoBehaviour {
 		TutorialUIStep.OnComplete -= HandleTutorialUIStepOnComplete;
 		TutorialItemWhistle.OnTutorialComplete -= HandleTutorialItemWhistleOnComplete;	
 		SSSkillWeightedBonusForWholeColourWithLuck.LuckValueSelected -= HandleSSSkillWeightedBonusForWholeColourWithLuckLuckValueSelected;
+
+		Application.RegisterLogCallback(null);
 	}
 
 	void OnApplicationQuit ()
@@ -187,7 +189,7 @@ public class SessionMetrics : MonoBehaviour {
 		}
 		else
 		{			
-			roundStartRealTime -= (Time.realtimeSinceStartup - gamePauseRealTime);
+			roundStartRealTime += (Time.realtimeSinceStartup - gamePauseRealTime);
 			SendEvent("App Resume", new Dictionary<string, object>
 			{
 				{"Which Screen", mostRecentScreen}
@@ -421,8 +423,11 @@ public class SessionMetrics : MonoBehaviour {
 	
 	public void UpdateSuperProperties(PlayerProfile user)
 	{
-		// Also sets DistinctID, so user must be non-null; every later event is attributed to
-		// user.metricsID.
+		// Also sets DistinctID; every later event is attributed to user.metricsID. Without a
+		// (social) profile the properties stay as they are.
+		if (user == null) {
+			return;
+		}
 		Mixpanel.DistinctID = user.metricsID;
 		Mixpanel.SuperProperties[RoundStartedTally] = user.totalRoundsStarted;
 		Mixpanel.SuperProperties[RoundFinishedTally] = user.totalRoundsFinished;
@@ -589,8 +594,8 @@ public class SessionMetrics : MonoBehaviour {
 		// yields Infinity or NaN, not an exception.
 		var averageFPS = (Time.renderedFrameCount - roundStartFrames) / realGameTime;
 		
-		// For non-nullable element types, LINQ Average and Max throw on an empty sequence, so
-		// these need at least one clear.
+		// groupSize and slides are ScoringUtils.ArrayStatsInt, whose Average, Median and Max give 0
+		// for a round with no clears before its end.
 		var endGameProperties = new Dictionary<string, object>
 		{
 			{"Score", stats.score},

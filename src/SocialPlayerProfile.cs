@@ -463,6 +463,7 @@ public class SocialPlayerProfile : UserProfile, PlayerProfile
     {
         // Save User data Here at time of Save
         SocialPlayerProfileDataHandler.SaveData(this, GetSaveString().ToByteArray());
+        requiresSave = false;
     }
 
     private int UserDataAsInt(string key, int defaultValue = 0)

@@ -154,8 +154,8 @@ public class SocialPlayerProfileDataHandler
         var serverDict = Json.Deserialize(serverStr) as Dictionary<string, object>;
 
         // Coins Merging
-        var localCoins = localDict[SocialPlayerProfile.COINS_DATA_KEY] as string;
-        var serverCoins = serverDict[SocialPlayerProfile.COINS_DATA_KEY] as string;
+        var localCoins = localDict.ContainsKey(SocialPlayerProfile.COINS_DATA_KEY) ? localDict[SocialPlayerProfile.COINS_DATA_KEY] as string : null;
+        var serverCoins = serverDict.ContainsKey(SocialPlayerProfile.COINS_DATA_KEY) ? serverDict[SocialPlayerProfile.COINS_DATA_KEY] as string : null;
 
         if (localCoins != null && serverCoins != null)
         {
@@ -176,8 +176,8 @@ public class SocialPlayerProfileDataHandler
             // keep local coins data because the server data had none
         }
 
-        var localItems = localDict[SocialPlayerProfile.ITEMS_DATA_KEY] as string;
-        var serverItems = serverDict[SocialPlayerProfile.ITEMS_DATA_KEY] as string;
+        var localItems = localDict.ContainsKey(SocialPlayerProfile.ITEMS_DATA_KEY) ? localDict[SocialPlayerProfile.ITEMS_DATA_KEY] as string : null;
+        var serverItems = serverDict.ContainsKey(SocialPlayerProfile.ITEMS_DATA_KEY) ? serverDict[SocialPlayerProfile.ITEMS_DATA_KEY] as string : null;
 
         if (localItems != null && serverItems != null)
         {

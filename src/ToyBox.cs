@@ -63,6 +63,11 @@ public class ToyBox : MonoBehaviour
 		TimeManager.OnStartGame += OnStartGame;
 	}
 
+	void OnDestroy ()
+	{
+		TimeManager.OnStartGame -= OnStartGame;
+	}
+
 	public void OnStartGame ()
 	{
 		roundColourToysCompleted = 0;

@@ -100,7 +100,8 @@ public class ToyBoxUI : MonoBehaviour
 
 	private void UpdateFilledSprite(int level)
 	{
-		float requiredAmount = missionUnlockRequirement[level];
+		// Past the last level the last requirement stands.
+		float requiredAmount = missionUnlockRequirement[Mathf.Min(level, missionUnlockRequirement.Length - 1)];
 		float currentAmount = toyBox.standardColourToysCompleted;
 		
 		// Example: 3 toys of 12 required gives a fill of 0.25.

@@ -138,7 +138,8 @@ public class TutorialStep_HandyHint_Start : TutorialStep {
 			ShowDragTutorial();
 		}
 
-		else if (!hasLearnedToClear && shouldShowClearTute && clearHand == null) {
+		else if (!hasLearnedToClear && shouldShowClearTute && clearHand == null && TutorialHand.activeInstance != null) {
+			clearHand = TutorialHand.activeInstance;
 			ShowClearTutorial();
 		}
 

@@ -122,7 +122,7 @@ public class UserProfileManager : SingletonMonoBehaviour<UserProfileManager>
 	}
 	
 	public void DownloadPlayerScores() {
-		if (this.currentUserProfile.isLoggedInUser) {
+		if (this.currentUserProfile != null && this.currentUserProfile.isLoggedInUser) {
 			StartCoroutine(DownloadFriendsScores());
 		}
 	}

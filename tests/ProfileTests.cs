@@ -55,6 +55,29 @@ namespace Game.Tests
         static PlayerProfile Profile { get { return UserProfileManager.instance.currentUserProfile; } }
 
         [Fact]
+        public void RoundTimeSentAtItsEndLeavesOutTheTimeTheAppWasSuspended()
+        {
+            List<float> marks = new List<float>();
+            Action mark = () => marks.Add(Time.realtimeSinceStartup);
+            TimeManager.OnStartGame += mark;
+            TimeManager.OnGameOver += mark;
+            try {
+                StartWithPrefs();
+                host.Run("play");
+                host.Run("wait 5");
+                EngineHost.SendApplicationPause(true);
+                host.Run("wait 10");
+                EngineHost.SendApplicationPause(false);
+                host.Run("wait 60");
+            } finally {
+                TimeManager.OnStartGame -= mark;
+                TimeManager.OnGameOver -= mark;
+            }
+            float total = (float)Mixpanel.sent.Last(e => e.name == "Round Ended").properties["TotalTimeInSeconds"];
+            Assert.InRange(total, marks[1] - marks[0] - 10.1f, marks[1] - marks[0] - 9.9f);
+        }
+
+        [Fact]
         public void PlayersRowClimbsPastLowerScoresToItsRank()
         {
             StartWithPrefs();

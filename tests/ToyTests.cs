@@ -123,6 +123,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LastMissionDoneLeavesTheRedBoxShowingAllDoneThenAndInLaterRuns()
+        {
+            PlayerPrefs.filePath = prefs;
+            PlayerPrefs.SetInt("level_RED", 2);
+            PlayerPrefs.SetInt("mission_2RED", 1);
+            List<string> exceptions = RecordExceptions();
+            Start("--seed", "1", "--prefs", prefs);
+            host.Run("click MissionButton");
+            host.Run("click BoostsPlayButton");
+            UnityEngine.Object.FindObjectsOfType<ToyBox>().Single(b => b.toyColour == Colour.RED).missionColourToysCompleted = 5;
+            host.Run("wait 70");
+            string show = host.Run("show");
+            Assert.Contains("label ToyBoxLevel: 4", show);
+            Assert.Contains("label MissionLabel: 所有任务完成！", show);
+
+            host.Close();
+            Start("--seed", "1", "--prefs", prefs);
+            Assert.Contains("label ToyBoxLevel: 4", host.Run("show"));
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
         public void SideKnobAndGroupageRulesReadHowEachCubeSits()
         {
             // A T of reds: three in row 1, one above the middle; a lone red apart.

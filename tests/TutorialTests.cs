@@ -138,6 +138,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABoardHiderDestroyedBeforeItsEventHidesNothing()
+        {
+            Start("--seed", "1").Run("play");
+            GameObject hider = Host.MainScene.Inactive("HideCubes");
+            hider.AddComponent<HideCubesOnTutorialEvent>().resetBoardOn = HideCubesOnTutorialEvent.ResetBoardOn.CLEARED_CUBES;
+            hider.SetActive(true);
+            Object.Destroy(hider);
+            Paint("rrbgo", "bgoyp", "oypbg", "ypbgo", "pbgoy", "bgoyp", "goypb");
+            host.Run("tap 0 6");
+            host.Run("wait 1");
+            Assert.All(Board.GetCubesInRow(0), c => Assert.True(c.transform.localScale.x > 0.5f));
+        }
+
+        [Fact]
         public void FixedSpawningColoursTheBoardThenRefillsFromThePalette()
         {
             Start("--seed", "1").Run("play");
