@@ -39,6 +39,7 @@ namespace Host
             display.scoreValue = Child(popup, "ScorePopupScore").AddComponent<UILabel>();
             display.cubeValue = Child(popup, "ScorePopupPerCube").AddComponent<UILabel>();
             display.backing = Child(popup, "ScorePopupBacking").AddComponent<UISprite>();
+            display.backing.transform.localScale = new Vector3(200, 80, 1);
             display.updateColours = new UIWidget[] { display.backing };
             display.durationCurve = AnimationCurve.Linear(0, 1, 1, 1);
             display.sizeCurve = AnimationCurve.Linear(0, 1, 1, 1);

@@ -7,13 +7,14 @@ namespace Host
     /// </summary>
     public class HostOptions
     {
-        public const string Usage = "usage: Host [--seed N] [--moves N] [--limited-clears N] [--limited-moves N] [--rare-boosts] [--tutorial-done] [--unit-tests] [--example] [--test-panel] [--spawn NAME] [--quips NAME] [--prefs PATH]";
+        public const string Usage = "usage: Host [--seed N] [--moves N] [--limited-clears N] [--limited-moves N] [--rare-boosts] [--no-boosts-screen] [--tutorial-done] [--unit-tests] [--example] [--test-panel] [--spawn NAME] [--quips NAME] [--prefs PATH]";
 
         public int seed = Environment.TickCount;
         public int moves;
         public int limitedClears;
         public int limitedMoves;
         public bool rareBoosts;
+        public bool noBoostsScreen;
         public bool tutorialDone;
         public string spawn = "blended";
         public string quips;
@@ -47,6 +48,9 @@ namespace Host
                         break;
                     case "--rare-boosts":
                         options.rareBoosts = true;
+                        break;
+                    case "--no-boosts-screen":
+                        options.noBoostsScreen = true;
                         break;
                     case "--limited-moves":
                         options.limitedMoves = int.Parse(Value(args, ++i));

@@ -69,8 +69,9 @@ namespace Host
             // The board's panel anchor sits in the menus, so that panels can attach to the board.
             GameObject.Find("BoardPanel").transform.parent = menu.transform;
 
+            // Without the boosts screen (an option), it stays inactive, and MenuManager does not find it.
             foreach (GameObject go in new[] { darken, sounds, score, gameOver, boosts, coinShop, rewards, tutorial, menu }) {
-                go.SetActive(true);
+                go.SetActive(go != boosts || !options.noBoostsScreen);
             }
 
             // These attach themselves to the menus as they wake.

@@ -47,14 +47,19 @@ public class ApplyiTweenScaleOnEvent : MonoBehaviour {
 
 	IEnumerator TweenFinishTimer ()
 	{
-		// With ignoreTimeScale set there is no wait, so the finish message is sent during this
-		// same call.
+		// With ignoreTimeScale set the wait is in real time, as the tween runs.
 		if(!scaleSettings.ignoreTimeScale)
 		{		
 			// This wait uses scaled time. For example, a delay of 0.2 plus a duration of 0.5 gives
 			// 0.7 s.
 			float time = scaleSettings.delay + scaleSettings.duration;
 			yield return new WaitForSeconds (time);
+		}
+		else
+		{
+			float end = Time.realtimeSinceStartup + scaleSettings.delay + scaleSettings.duration;
+			while (Time.realtimeSinceStartup < end)
+				yield return null;
 		}
 		
 		gameObject.SendMessage ("MessageTweenFinish", SendMessageOptions.DontRequireReceiver);

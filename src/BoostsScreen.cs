@@ -331,6 +331,11 @@ public class BoostsScreen : MonoBehaviour {
         foreach(GameObject shopItem in shopItems){
             shopItem.SetActive(false);
         }
+        // A rare item is made for one opening only.
+        foreach(GameObject rareShopItem in rareShopItems){
+            Destroy(rareShopItem);
+        }
+        rareShopItems.Clear();
         SingletonMonoBehaviour<DarkenGUI>.instance.Undarken();
     }
 	

@@ -49,6 +49,9 @@ public class ConveyorBeltController : MonoBehaviour
         if (conveyorAnim != null) {
             baseAnimSpeed = conveyorAnim.speed;
         }
+
+        // The speed set in the inspector applies from the start.
+        UpdateSpeed();
     }
 
     public void UpdateSpeed() {

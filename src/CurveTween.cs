@@ -19,6 +19,7 @@ public class CurveTween
 	/// </summary>
 	public IEnumerator RunAnimation(Transform target, Vector3 translate, float speed = 1f)
 	{
+		havePlayedSound = false;
 		if(sound == null)
 		{
 			// With no sound, marking it as played skips the sound check.

@@ -267,7 +267,7 @@ public class DebugCanvas : MonoBehaviour {
     public void sharepicture(string path)
     {
         Plugin_Miririo q = new Plugin_Miririo();
-        q.SharePNG("/storage/emulated/0/Android/data/com.examplestudio.giveitup2/files/screencapture.png", false);
+        q.SharePNG(path, false);
     }
     public void Exit()
     {

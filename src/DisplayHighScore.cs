@@ -184,11 +184,13 @@ public class DisplayHighScore : MonoBehaviour {
     }
 
     /// <summary>
-    /// Restores start positions on each new game. Pulses are restarted only if a slide was
-    /// interrupted.
+    /// Stops the slide's tweens and restores start positions on each new game. Pulses are restarted
+    /// only if a slide was interrupted.
     /// </summary>
     void Reset()
     {
+        iTween.Stop(highScoreBadge.gameObject, "move");
+        iTween.Stop(score.gameObject, "move");
         highScoreBadge.gameObject.transform.localPosition = badgeStartPosition;
         score.gameObject.transform.localPosition = scoreStartPosition;
 

@@ -18,7 +18,11 @@ public class EnableDisableOnEvent : MonoBehaviour {
 	}
 	void OnNotify()
 	{
-		gameObject.SetActive (willEnable);
+		// With no target component, its own object is shown or hidden.
+		if (target != null)
+			target.enabled = willEnable;
+		else
+			gameObject.SetActive (willEnable);
 	}
 
 }

@@ -290,8 +290,9 @@ public class LeaderboardAnimator : MonoBehaviour
 		star.transform.localPosition = row.rank.transform.localPosition;
 		star.GetComponent<ParticleSystem>().Play();
 
-		if(rank <= 3) {
-			// Uses the players row stored by ProcessAnimation, not the row argument.
+		if(rank <= 3 && LeaderboardPlayerProfileRow != null) {
+			// Uses the players row stored by ProcessAnimation, not the row argument; a plain
+			// profile row has neither flash nor glow.
 			LeaderboardPlayerProfileRow.screenFlash.SetActive(true);
 			LeaderboardPlayerProfileRow.transform.FindChild("GlowPlayersRow").gameObject.SetActive(true);
 		}

@@ -79,16 +79,16 @@ public class LeaderboardProfileRow : LeaderboardRow
 
 	public void AttachTrophy(UISprite spr) 
 	{
-		// The old rank widget is destroyed, and the given sprite becomes this row's child.
-		if(rank != null) {
+		// The old rank widget is destroyed, and the given sprite becomes this row's child. With no
+		// sprite the row keeps its rank.
+		if(rank != null && spr != null) {
 			Destroy(rank.gameObject);
 		}
 
 		if(spr != null) {
 			rank = spr;
+			spr.transform.parent = transform;
 		}
-
-		spr.transform.parent = transform;
 	}
 
 	public void Set(ILeaderboard.LeaderboardInfo info, int rank)
@@ -187,6 +187,7 @@ public class LeaderboardProfileRow : LeaderboardRow
 	{
 		if(this.rank == null) {
 			GameObject spriteObject = new GameObject("rank");
+			spriteObject.layer = gameObject.layer;
 			spriteObject.transform.parent = transform;
 
 			this.rank = spriteObject.AddComponent<UISprite>();

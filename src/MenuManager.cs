@@ -29,7 +29,7 @@ public class MenuManager : MonoBehaviour
 	private bool coinsShopIsOpen;
 	private static MenuManager _activeInstance = null;
 	private GenericUIChoicePanel quitPanel;
-    string path = Application.persistentDataPath + "/ImageCache/";
+    string path { get { return Application.persistentDataPath + "/ImageCache/"; } }
 	/// <summary>
 	/// The lookup is cached, so only the first access searches the scene for an object named
 	/// "MenuManager".
@@ -589,7 +589,7 @@ public class MenuManager : MonoBehaviour
 				ScreenBack(Screens.CoinShop);
 			}
 		}
-		else if ( _boostsScreen.gameObject.activeSelf )
+		else if ( _boostsScreen != null && _boostsScreen.gameObject.activeSelf )
 		{
 			if ( !_boostsScreen.isLoading )
 			{
@@ -642,9 +642,9 @@ public class MenuManager : MonoBehaviour
                 		heard_1.mainTexture = m_sprite.texture;
             }
 
-                www.Dispose ();
           
         }
+        www.Dispose ();
 }
 
 	public void ShowInfoHeard(string url)

@@ -124,9 +124,12 @@ public class MovesCountDown : MonoBehaviour
 
 			if ( _begunFlashing )
 			{
-				// The flash phase follows the moves used since the threshold, not elapsed time.
-				FlashTimeBar(flashAtMoves - timeValue);
-				movesInWorld.MarkAsChanged();
+				// The flash phase follows the time elapsed.
+				FlashTimeBar(Time.time);
+				if ( movesInWorld != null )
+				{
+					movesInWorld.MarkAsChanged();
+				}
 			}
 		}
 	}

@@ -39,7 +39,7 @@ public class MultiplierDisplay : MonoBehaviour
     private void Awake()
     {
         defaultScale = transform.localScale;
-        defaultBackingScale = transform.localScale;
+        defaultBackingScale = backing != null ? backing.transform.localScale : transform.localScale;
         myPanel = GetComponent<UIPanel>();
         // A UIPanel on this object is required. Disabling it hides all children until a clear
         // triggers the display.

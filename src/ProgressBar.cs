@@ -41,12 +41,13 @@ public class ProgressBar : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Local x where the positive part ends, measured from the left end at -length / 2.
+	/// Local x where the positive part ends at the given percent, measured from the left end at
+	/// -length / 2.
 	/// </summary>
 	public Vector3 GetPosAtPercent(float percent)
 	{
 		float halfLength = length * 0.5f;
-		Vector3 pos = new Vector3(-halfLength + positiveLength, 0, 0);
+		Vector3 pos = new Vector3(-halfLength + minLength + (length - minLength) * percent, 0, 0);
 		return pos;
 	}
 	

@@ -48,13 +48,16 @@ public class SetParentOnEvent : MonoBehaviour
 		yield return new WaitForEndOfFrame();
 		
 		Transform oldParent = transform.parent;
-		Vector3 scale = transform.parent.localScale;
+		Vector3 scale = oldParent != null ? oldParent.localScale : Vector3.one;
 		
 		// Unity keeps the world transform on reparent. Setting the old parent to scale one keeps
 		// its scale out of the child's new local scale, and the old scale is restored afterwards.
-		transform.parent.localScale = Vector3.one;
+		// An object at the scene root has no old parent to scale.
+		if (oldParent != null)
+			oldParent.localScale = Vector3.one;
 		transform.parent = newParent;
 		
-		oldParent.localScale = scale;
+		if (oldParent != null)
+			oldParent.localScale = scale;
 	}
 }

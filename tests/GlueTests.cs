@@ -111,6 +111,49 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEventTogglesItsTargetTheBadgeLeavesTheRootAndThePopupsBackingKeepsItsSize()
+        {
+            Start("--seed", "2");
+            GameObject holder = new GameObject("Holder");
+            holder.SetActive(false);
+            RotateGameObject spinner = holder.AddComponent<RotateGameObject>();
+            EnableDisableOnEvent onStart = holder.AddComponent<EnableDisableOnEvent>();
+            onStart.target = spinner;
+            onStart.notify.eventName = NotifyMeOnSpecificEvent.EventName.ON_START_GAME;
+            holder.SetActive(true);
+            host.Run("play");
+            Assert.False(spinner.enabled);
+            Assert.True(holder.activeSelf);
+
+            host.Run("tap 1 2");
+            host.Run("wait 0.5");
+            Assert.Equal(new Vector3(200, 80, 1), Named("ScorePopupBacking").transform.localScale);
+
+            Transform badge = Named("RoundScoreBadge").transform;
+            badge.parent = null;
+            EndRound();
+            Assert.Equal("ScoreScreen", badge.parent.name);
+        }
+
+        [Fact]
+        public void TheMovesBarFlashesBelowItsThresholdAndGivesTheEndOfAnyFill()
+        {
+            Start("--seed", "4", "--moves", "6").Run("play");
+            UISprite fill = Named("MovesBarFill").GetComponent<UISprite>();
+            host.Run("drag 0 0 1 0");
+            host.Run("drag 2 2 2 0");
+            bool flashed = false;
+            for (int i = 0; i < 30; i++) {
+                host.Step(1);
+                flashed |= fill.color != Color.white;
+            }
+            Assert.True(flashed);
+
+            ProgressBar bar = Named("MovesBar").GetComponent<ProgressBar>();
+            Assert.Equal(bar.length / 2, bar.GetPosAtPercent(1f).x, 3);
+        }
+
+        [Fact]
         public void TheShelfShowsTheRoundsToysAfterTheRoundAndTheHandDoubleTapsAsAStepEnds()
         {
             Start("--seed", "2").Run("play");

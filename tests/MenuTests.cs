@@ -115,6 +115,52 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ANewRoundStopsTheHighScoreBadgesSlide()
+        {
+            Start("--seed", "1", "--prefs", prefs).Run("play");
+            TapAGroup();
+            EndRound();
+            int first = Scoring.activeInstance.score;
+            host.Run("play");
+            for (int i = 0; i < 40 && Scoring.activeInstance.score <= first; i++) {
+                TapAGroup();
+            }
+            DisplayHighScore badge = UnityEngine.Object.FindObjectOfType<DisplayHighScore>();
+            TimeManager.instance.ForceEndTime();
+            for (int i = 0; i < 600 && badge.highScoreBadge.transform.localPosition == badge.badgeStartPosition; i++) {
+                host.Step(1);
+            }
+            Assert.InRange(badge.highScoreBadge.transform.localPosition.x, -799, -1);
+            // It is not taken up again when the next round, no better, ends.
+            host.Run("play");
+            EndRound();
+            host.Run("wait 2");
+            Assert.Equal(badge.badgeStartPosition, badge.highScoreBadge.transform.localPosition);
+            Assert.False(badge.completedSound.isPlaying);
+        }
+
+        [Fact]
+        public void RareItemsGoWithTheBoostsScreenAndWithoutItBackStillPauses()
+        {
+            Start("--seed", "1", "--prefs", prefs);
+            BoostsScreen screen = EngineHost.SceneObjects.First(go => go.name == "BoostsScreen").GetComponent<BoostsScreen>();
+            screen.rareShopItemPrefabs = new[] { EngineHost.NewPrefab("RareItem") };
+            screen.chanceOfRareItem = 1f;
+            host.Run("click PlayButton");
+            host.Run("key Escape");
+            host.Run("wait 1");
+            host.Run("click PlayButton");
+            host.Run("wait 1");
+            Assert.Single(screen.transform.Cast<Transform>(), t => t.name == "RareItem(Clone)");
+            host.Close();
+
+            Start("--seed", "1", "--prefs", prefs, "--no-boosts-screen").Run("click PlayButton");
+            Assert.True(TimeManager.instance.isPlaying);
+            host.Run("key Escape");
+            Assert.True(PauseMenuManager.IsPaused());
+        }
+
+        [Fact]
         public void BackPausesAndResumesTheRoundClosesTheBoostsScreenAndAsksBeforeLeaving()
         {
             Start("--seed", "1", "--prefs", prefs).Run("play");

@@ -95,6 +95,48 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATweensSoundPlaysOnEveryRunAndAPlainRowClimbsIntoTheTopThree()
+        {
+            StartWithPrefs();
+            foreach (int score in new[] { 5000, 1200, 3000, 800, 4000 }) {
+                Profile.mostRecentScore = score;
+            }
+            Leaderboard leaderboard = GameObject.FindGameObjectWithTag("Leaderboard").GetComponent<Leaderboard>();
+            SFXRandomClip sound = new GameObject("FallSound").AddComponent<SFXRandomClip>();
+            sound.clips = new[] { new AudioClip() };
+            leaderboard.animator.fallAnimation.sound = sound;
+            int plays = 0;
+            host.Run("click LeaderboardOpenButton");
+            while (leaderboard.IsAnimating()) {
+                host.Step(1);
+                if (sound.GetComponent<AudioSource>().isPlaying) {
+                    plays++;
+                    sound.GetComponent<AudioSource>().Stop();
+                }
+            }
+            Assert.Equal(3, plays);
+            host.Run("click LeaderboardCloseButton");
+
+            // The newest score is the lowest: no climb; the 4th, a plain row, is moved to 2nd.
+            Profile.mostRecentScore = 100;
+            host.Run("click LeaderboardOpenButton");
+            host.Run("wait 2");
+            LeaderboardProfileRow plain = (LeaderboardProfileRow)leaderboard.GetRowAtRank(4);
+            bool done = false;
+            leaderboard.animator.AnimateLeadeboard(leaderboard, 4, 2, (from, to) => done = true);
+            host.Run("wait 3");
+            Assert.True(done);
+            Assert.Equal("TrophySilver", ((UISprite)plain.rank).spriteName);
+
+            // A row whose rank is a label has no trophy to give: it keeps its rank.
+            LeaderboardProfileRow player = (LeaderboardProfileRow)leaderboard.GetRowAtRank(6);
+            UIWidget rank = player.rank;
+            player.AttachTrophy(player.DetachTrophyObject());
+            host.Step(1);
+            Assert.True(rank != null && player.rank == rank);
+        }
+
+        [Fact]
         public void PlayersRowStaysBelowAnEqualScoreAndShowsNoScoreAsADash()
         {
             StartWithPrefs();
